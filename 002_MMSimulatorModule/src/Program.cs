@@ -1,0 +1,20 @@
+using System;
+using System.Windows.Forms;
+
+namespace MMSimulatorModule
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            // Runs the simulator window as the main form; closing it ends the application.
+            Application.Run(FmMobileSimlutar.Instance);
+        }
+    }
+}

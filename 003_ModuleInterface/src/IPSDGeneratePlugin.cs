@@ -1,0 +1,9 @@
+using System;
+
+namespace ModuleInterface
+{
+    public interface IPSDGeneratePlugin
+    {
+        event Action<GlobalPublic.EMaterial> MaterialCreated;
+    }
+}

@@ -1,0 +1,7 @@
+namespace ModuleInterface
+{
+    public interface IPropertiesPlugin
+    {
+        void GetProperties(object obj);
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using GlobalPublic;
+
+namespace ModuleInterface
+{
+    public interface ISimulatorPlugin
+    {
+        /// <summary>
+        /// Plays the given scenes in list order.
+        /// </summary>
+        void SimulateSencePlay(List<ESence> sence);
+    }
+}

@@ -1,0 +1,13 @@
+namespace AutoUpdateClientLib
+{
+    /// <summary>
+    /// One chunk of a transferred file, given by its start and end offsets and its byte count.
+    /// </summary>
+    public class FilePart
+    {
+        public int Size { get; set; }
+        public long StartPostion { get; set; }
+        public long EndPostion { get; set; }
+        public bool Checkd { get; set; }
+    }
+}

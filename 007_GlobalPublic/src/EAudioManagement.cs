@@ -1,0 +1,70 @@
+using Common;
+using ObjectPersistenceLib;
+using System.IO;
+using System.Linq;
+using System;
+
+namespace GlobalPublic
+{
+    /// <summary>
+    /// Registry of audio files in the workspace, keyed by content hash.
+    /// </summary>
+    public class EAudioManagement 
+    {
+        private EAudiolImageInfoCollection audioInfos;
+
+        public EAudiolImageInfoCollection AudioInfos
+        {
+            get
+            {
+                return audioInfos;
+            }
+
+            set
+            {
+                audioInfos = value;
+            }
+        }
+
+        public EAudioManagement()
+        {
+            audioInfos = new EAudiolImageInfoCollection(this);
+        }
+
+        [Serializable]
+        public class EAudiolImageInfoCollection : ItemCollection<EAudioManagement, EFileInfo>
+        {
+            public EAudiolImageInfoCollection(EAudioManagement owner)
+                : base(owner)
+            {
+            }
+            /// <summary>
+            /// Returns the workspace path to use: an existing file with the same hash, or a new
+            /// copy under a unique name with the original extension.
+            /// </summary>
+            public string Add(string imagePath)
+            {
+                EFileInfo item = new EFileInfo();
+                item.FilePath = imagePath;
+                // Hashing the source first lets identical content added under different names
+                // share one copy.
+                var info = owner.AudioInfos.OfType<EFileInfo>().FirstOrDefault(s => s.FileMD5 == item.FileMD5);
+                if (info is null)
+                {
+                    string fileExtension = Path.GetExtension(imagePath);
+                    string fileName = Guid.NewGuid().ToString();
+                    string newPath = Global.Project.AudioTempDirectory + "\\" + fileName + fileExtension;
+                    File.Copy(imagePath, newPath);
+                    item.FilePath = newPath;
+                    Add(item);
+                    return item.FilePath;
+                }
+                else
+                {
+                    return info.FilePath;
+                }
+            }
+        }
+
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using ModuleInterface;
+using ObjectPersistenceLib;
+using GlobalPublic;
+using System.Collections.Generic;
+using Common;
+
+namespace ModuleCreator
+{
+	/// <summary>
+	/// Hands out the packaging module or modules found in the configured plugin folder, with a stub
+	/// used when none is found.
+	/// </summary>
+	public class PackageGenerateCreator
+	{
+        private static readonly object syncRoot = new Object();
+        
+		private static IPackageGeneratePlugin instance = null; 
+		private static List<IPackageGeneratePlugin> instances = null;
+		public static IPackageGeneratePlugin Instance 
+		{
+			get
+			{
+				if(instance == null)
+				{
+					lock(syncRoot)
+					{
+						if(instance == null)
+						{
+						    // The plugin folder comes from the XML config and is read again on
+						    // each scan. Every file in it is tried as an assembly.
+						    List<string> files = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginPath);
+						    foreach( string file in files )
+						    {
+						    	// A file that fails to load or list its types is skipped, and the
+						    	// scan goes on with the next file.
+						    	try
+						    	{
+							        System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(file);
+							        System.Type[] types = ass.GetTypes();
+							        foreach (System.Type plugInClassType in types)
+							        {
+							            if(IsAvailablePackageGenerate(plugInClassType))
+							            {
+							            	// The type must expose a static property named
+							            	// Instance. A value that is not this module type
+							            	// becomes null and is skipped.
+							            	IPackageGeneratePlugin o = plugInClassType.GetProperty("Instance").GetValue(null, null) as IPackageGeneratePlugin;
+							                if ( o != null )
+							                {
+							                    // The first match in file and type order wins. It
+							                    // goes back to the caller as is, without being kept
+							                    // in the field.
+							                    return o;
+							                }
+							            }
+							        }
+							      }
+							      catch(Exception e)
+							      {
+							      	
+							      }
+							   }
+						}
+					}
+				}
+				
+				// Only the stub is ever stored here, so it is returned only after a scan finds
+				// nothing.
+				if(instance == null)
+				{
+					instance = new DefaultPackageGeneratePlugin();
+				}
+
+				return instance;
+			}
+		} 
+        
+        public static List<IPackageGeneratePlugin> Instances
+        {
+        	get
+            {
+                if (instances == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (instances == null)
+                        {
+                            instances = new List<IPackageGeneratePlugin>();
+                            List<string> files = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginPath);
+                            foreach (string file in files)
+                            {
+                                try
+                                {
+                                	System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(file);
+                                	System.Type[] types = ass.GetTypes();
+                                	foreach (System.Type plugInClassType in types)
+                                	{
+                                	    if (IsAvailablePackageGenerate(plugInClassType))
+                                	    {
+                                	    	IPackageGeneratePlugin o = plugInClassType.GetProperty("Instance").GetValue(null, null) as IPackageGeneratePlugin;
+                                	        if (o != null)
+                                	        {
+                                	            instances.Add(o);
+                                	        }
+                                	    }
+                                	}
+                                }catch (Exception e)
+                                {
+
+                                }
+                            }
+                        }
+                    }
+                }
+
+                // Ensures the list is never empty, so callers always get at least the stub.
+                if (instances.Count == 0)
+                {
+                	instances.Add(new  DefaultPackageGeneratePlugin());
+                }
+
+                return instances;
+            }
+
+        }
+        
+      
+        
+        /// <summary>
+        /// Matches on the simple interface name only, not on the full type.
+        /// </summary>
+        private static bool IsAvailablePackageGenerate(Type plugIn)
+        {
+            Type[] typeInterfaces = plugIn.GetInterfaces();
+            foreach (Type typePugIn in typeInterfaces)
+            {
+
+                if (typePugIn.Name == "IPackageGeneratePlugin")
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+        
+        
+        private class DefaultPackageGeneratePlugin:IPackageGeneratePlugin
+		{
+		}	
+		
+	}
+}

@@ -1,0 +1,164 @@
+using System;
+using ModuleInterface;
+using ObjectPersistenceLib;
+using GlobalPublic;
+using Common;
+using System.Collections.Generic;
+
+namespace ModuleCreator
+{
+	/// <summary>
+	/// Hands out the properties module or modules found in the configured plugin folder, with a
+	/// stub used when none is found.
+	/// </summary>
+	public class PropertiesCreator
+	{
+        private static readonly object syncRoot = new Object();
+        
+		private static IPropertiesPlugin instance = null; 
+		private static List<IPropertiesPlugin> instances = null;
+		public static IPropertiesPlugin Instance 
+		{
+			get
+			{
+				if(instance == null)
+				{
+					lock(syncRoot)
+					{
+						if(instance == null)
+						{
+						    // The plugin folder comes from the XML config and is read again on
+						    // each scan. Every file in it is tried as an assembly.
+						    List<string> files = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginPath);
+						    foreach( string file in files )
+						    {
+						    	// A file that fails to load or list its types is skipped, and the
+						    	// scan goes on with the next file.
+						    	try
+						    	{
+							        System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(file);
+							        System.Type[] types = ass.GetTypes();
+							        foreach (System.Type plugInClassType in types)
+							        {
+							            if(IsAvailableProperties(plugInClassType))
+							            {
+							            	// The type must expose a static property named
+							            	// Instance. A value that is not this module type
+							            	// becomes null and is skipped.
+							            	IPropertiesPlugin o = plugInClassType.GetProperty("Instance").GetValue(null, null) as IPropertiesPlugin;
+							                if ( o != null )
+							                {
+							                    // The first match in file and type order wins. It
+							                    // goes back to the caller as is, without being kept
+							                    // in the field.
+							                    return o;
+							                }
+							            }
+							        }
+							      }
+							      catch(Exception e)
+							      {
+							      	
+							      }
+							   }
+						}
+					}
+				}
+				
+				// Only the stub is ever stored here, so it is returned only after a scan finds
+				// nothing.
+				if(instance == null)
+				{
+					instance = new DefaultPropertiesPlugin();
+				}
+
+				return instance;
+			}
+		} 
+        
+        /// <summary>
+        /// All matching modules, gathered once and then cached for the rest of the run.
+        /// </summary>
+        public static List<IPropertiesPlugin> Instances
+        {
+        	get
+            {
+                if (instances == null)
+                {
+                    lock (syncRoot)
+                    {
+                        if (instances == null)
+                        {
+                            instances = new List<IPropertiesPlugin>();
+                            List<string> files = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginPath);
+                            foreach (string file in files)
+                            {
+                                try
+                                {
+                                	System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(file);
+                                	System.Type[] types = ass.GetTypes();
+                                	foreach (System.Type plugInClassType in types)
+                                	{
+                                	    if (IsAvailableProperties(plugInClassType))
+                                	    {
+                                	    	IPropertiesPlugin o = plugInClassType.GetProperty("Instance").GetValue(null, null) as IPropertiesPlugin;
+                                	        if (o != null)
+                                	        {
+                                	            instances.Add(o);
+                                	        }
+                                	    }
+                                	}
+                                }catch (Exception e)
+                                {
+
+                                }
+                            }
+                        }
+                    }
+                }
+
+                // Ensures the list is never empty, so callers always get at least the stub.
+                if (instances.Count == 0)
+                {
+                	instances.Add(new  DefaultPropertiesPlugin());
+                }
+
+                return instances;
+            }
+
+        }
+        
+      
+        
+        /// <summary>
+        /// Matches on the simple interface name only, so a same-named interface from elsewhere also
+        /// passes.
+        /// </summary>
+        private static bool IsAvailableProperties(Type plugIn)
+        {
+            Type[] typeInterfaces = plugIn.GetInterfaces();
+            foreach (Type typePugIn in typeInterfaces)
+            {
+
+                if (typePugIn.Name == "IPropertiesPlugin")
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+        
+
+     
+        /// <summary>
+        /// Fallback that only shows a message box and ignores the object it is given.
+        /// </summary>
+        private class DefaultPropertiesPlugin : IPropertiesPlugin
+        {
+            public void GetProperties(object obj)
+            { 
+                System.Windows.Forms.MessageBox.Show("无法找到IPropertiesPlugin插件"); 
+            }
+        }
+    }
+}
