@@ -10,7 +10,7 @@ namespace GlobalPublic
     /// and back references in step.
     /// </summary>
     [Serializable]
-    public class ItemCollection<TOwner, T> : IList where T : class
+    public class ItemCollection<TOwner, T> : IList, IEnumerable<T> where T : class
     {
         protected TOwner owner;
         protected IList items = new List<T>();
@@ -29,12 +29,16 @@ namespace GlobalPublic
         /// <summary>
         /// The count is read once, so items appended during enumeration are not visited.
         /// </summary>
-        public virtual IEnumerator GetEnumerator()
+        public virtual IEnumerator<T> GetEnumerator()
         {
             for (int i = 0, count = Count; i < count; i++)
             {
-                yield return items[i];
+                yield return items[i] as T;
             }
+        }
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         /// <summary>

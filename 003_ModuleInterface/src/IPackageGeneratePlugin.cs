@@ -1,0 +1,9 @@
+namespace ModuleInterface
+{
+    /// <summary>
+    /// Marks a plug-in that packages the project; PackageGenerateCreator finds it by this name.
+    /// </summary>
+    public interface IPackageGeneratePlugin
+    {
+    }
+}

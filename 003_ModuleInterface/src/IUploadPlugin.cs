@@ -1,0 +1,9 @@
+namespace ModuleInterface
+{
+    /// <summary>
+    /// Marks a plug-in that uploads the project; UploadCreator finds it by this name.
+    /// </summary>
+    public interface IUploadPlugin
+    {
+    }
+}
