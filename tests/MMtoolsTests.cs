@@ -1,81 +1,51 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
+using BelveVo;
 using GlobalPublic;
-using MMtools;
-using ModuleCreator;
 using Xunit;
 
 namespace Tests
 {
+    [Collection("Program")]
     public class MMtoolsTests
     {
-        public MMtoolsTests()
-        {
-            TestEnvironment.Init();
-        }
+        private readonly ProgramFixture program;
 
-        private static PropertyInfo MainAction
+        public MMtoolsTests(ProgramFixture program)
         {
-            get { return typeof(FmLogin).Assembly.GetType("MMtools.Program").GetProperty("MainAction"); }
-        }
-
-        /// <summary>
-        /// Clicks one of the login screen's areas, as a user does.
-        /// </summary>
-        private static Action<string[]> ClickLogin(string area)
-        {
-            using (var login = new FmLogin())
-            {
-                typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(login.Controls[area], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
-            }
-            return (Action<string[]>)MainAction.GetValue(null);
+            this.program = program;
         }
 
         [Fact]
         public void ChoosingAnEditionOpensTheMainWindowWithTheModules()
         {
-            Assert.Null(ClickLogin("pnlClose"));
-            var start = ClickLogin("pnlGovernmentStandard");
-            Assert.NotNull(start);
+            Assert.Null(ProgramFixture.ClickLogin("pnlClose"));
+            Assert.NotNull(ProgramFixture.ClickLogin("pnlCMEPUB"));
 
-            var module = NoticeCreator.Instances.Single(n => n.GetType().FullName == typeof(TestModule).FullName);
-            var calls = (List<string>)module.GetType().GetField("Calls").GetValue(module);
-            calls.Clear();
-            FmMain main = null;
-            ToolStripMenuItem item = null;
-            bool enabledAtStart = false;
-            EventHandler idle = null;
-            idle = (s, e) =>
-            {
-                main = Application.OpenForms.OfType<FmMain>().FirstOrDefault();
-                if (main != null && main.Visible)
-                {
-                    Application.Idle -= idle;
-                    var view = (ToolStripMenuItem)main.MainMenuStrip.Items["menuView"];
-                    item = (ToolStripMenuItem)view.DropDownItems["menuTest"];
-                    enabledAtStart = item.Enabled;
-                    item.PerformClick();
-                    module.GetType().GetField("Enabled").SetValue(module, false);
-                    view.ShowDropDown();
-                    view.HideDropDown();
-                    main.Close();
-                }
-            };
-            Application.Idle += idle;
-            Global.Project = null;
-            start(new string[0]);
-
+            var main = program.Main;
             Assert.True(main.IsProfessional);
             Assert.NotNull(Global.Project);
-            Assert.Equal(new[] { "Loaded", "Initialize", "RegisterEvents", "MenuClick DockPanel", "MainClosing" }, calls);
-            Assert.Equal("测试(T)", item.Text);
-            Assert.Equal(Keys.Alt | Keys.T, item.ShortcutKeys);
-            Assert.True(enabledAtStart);
-            Assert.False(item.Enabled);
+            Assert.Equal(new[] { "Loaded", "Initialize", "RegisterEvents" }, TestModule.Instance.Calls.GetRange(0, 3));
+            program.Run(() =>
+            {
+                var view = (ToolStripMenuItem)main.MainMenuStrip.Items["menuView"];
+                var item = (ToolStripMenuItem)view.DropDownItems["menuTest"];
+                Assert.Equal("测试(T)", item.Text);
+                Assert.Equal(Keys.Alt | Keys.T, item.ShortcutKeys);
+                // A module's entry shows its panel in the main window's dock panel.
+                ((ToolStripMenuItem)view.DropDownItems["menuSence"]).PerformClick();
+                Assert.Same(main, FmSence.Instance.DockPanel.FindForm());
+                TestModule.Instance.Calls.Clear();
+                item.PerformClick();
+                TestModule.Instance.Enabled = false;
+                view.ShowDropDown();
+                view.HideDropDown();
+                Assert.False(item.Enabled);
+                TestModule.Instance.Enabled = true;
+
+                TestModule.Instance.CancelClosing = true;
+                main.Close();
+                Assert.Equal(new[] { "MenuClick DockPanel", "MainClosing" }, TestModule.Instance.Calls);
+            });
         }
     }
 }

@@ -15,10 +15,10 @@ namespace Tests
         public void APartInPluginIsFoundByInterfaceNameElseTheDefault()
         {
             // Found through its static Instance.
-            Assert.Equal(typeof(TestModule).FullName, AVIGenerateCreator.Instance.GetType().FullName);
-            Assert.Contains(NoticeCreator.Instances, n => n.GetType().FullName == typeof(TestModule).FullName);
+            Assert.Same(TestModule.Instance, AVIGenerateCreator.Instance);
+            Assert.Contains(TestModule.Instance, NoticeCreator.Instances);
             // Found through its constructor.
-            Assert.Equal("MMInfoDisplayerModule.InfoDisplayImplementor", InfoDisplayCreator.Instance.GetType().FullName);
+            Assert.IsType<MMInfoDisplayerModule.InfoDisplayImplementor>(InfoDisplayCreator.Instance);
             // No part declares IUploadPlugin.
             Assert.Equal("DefaultUploadPlugin", UploadCreator.Instance.GetType().Name);
             // The built-in transition, with its embedded icon.

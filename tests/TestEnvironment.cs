@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Runtime.InteropServices;
 using GlobalPublic;
 using Xunit;
 
@@ -19,6 +20,9 @@ namespace Tests
         public static string PluginPath { get { return Path.Combine(Root, "Plugin"); } }
         private static bool ready;
 
+        [DllImport("libc")]
+        private static extern int symlink(string target, string link);
+
         public static void Init()
         {
             if (!ready)
@@ -30,9 +34,11 @@ namespace Tests
                 }
                 Directory.CreateDirectory(PluginPath);
                 string bin = AppDomain.CurrentDomain.BaseDirectory;
-                foreach (var module in new[] { "Tests.dll", "MMInfoDisplayerModule.dll" })
+                File.Delete(Path.Combine(bin, "BelveVo.UsefulColorSave.xml"));
+                // Links, not copies: a module loaded from Plugin/ is then the very assembly the tests use.
+                foreach (var module in new[] { "Tests.dll", "MMInfoDisplayerModule.dll", "BelveVo.exe" })
                 {
-                    File.Copy(Path.Combine(bin, module), Path.Combine(PluginPath, module));
+                    symlink(Path.Combine(bin, module), Path.Combine(PluginPath, module));
                 }
                 new MMtoolsConfig
                 {

@@ -14,12 +14,13 @@ namespace Tests
 
         public readonly List<string> Calls = new List<string>();
         public bool Enabled = true;
+        public bool CancelClosing;
 
         public void Loaded() { Calls.Add("Loaded"); }
         public void Initialize() { Calls.Add("Initialize"); }
         public void RegisterEvents() { Calls.Add("RegisterEvents"); }
         public void TriggerModuleEvent() { Calls.Add("TriggerModuleEvent"); }
-        public void MainClosing(FormClosingEventArgs e) { Calls.Add("MainClosing"); }
+        public void MainClosing(FormClosingEventArgs e) { Calls.Add("MainClosing"); e.Cancel = CancelClosing; }
 
         public int ZIndex { get { return 9; } }
         public string MenuName { get { return "menuTest"; } }

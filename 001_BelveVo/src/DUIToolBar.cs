@@ -184,7 +184,10 @@ namespace BelveVo
                         g.Clear(color);
                         // Every colour writes to the same configured path, so each click
                         // overwrites the previous colour image.
-                        bitmap.Save(config.SencePaletteImagePath);
+                        // Saved through a stream: Mono's GDI+ would take the path's backslashes
+                        // as part of the file name.
+                        using (var file = System.IO.File.Create(config.SencePaletteImagePath))
+                            bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Png);
                     }
                 }
 

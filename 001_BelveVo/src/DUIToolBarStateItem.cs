@@ -2,7 +2,6 @@ using System;
 using DirectUI.Core;
 using System.Drawing;
 using System.Windows.Forms;
-using DirectUI.Base;
 using CustomControl;
 namespace BelveVo
 {

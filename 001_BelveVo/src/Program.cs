@@ -16,7 +16,11 @@ namespace BelveVo
             GlobalPublic.Global.Project = new GlobalPublic.EProject();
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new FmSence());
+            // The same calls the host makes; without them the panel stays empty.
+            FmSence.Instance.Loaded();
+            FmSence.Instance.Initialize();
+            FmSence.Instance.RegisterEvents();
+            Application.Run(FmSence.Instance);
         }
     }
 }

@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MMtools;
+using Xunit;
+
+namespace Tests
+{
+    [CollectionDefinition("Program")]
+    public class ProgramCollection : ICollectionFixture<ProgramFixture>
+    {
+    }
+
+    /// <summary>
+    /// The program as a user starts it: the login screen's edition area, then the main window
+    /// with the modules of the Plugin folder, on a UI thread of its own for the whole run.
+    /// </summary>
+    public class ProgramFixture : IDisposable
+    {
+        public FmMain Main { get; private set; }
+        private readonly Thread ui;
+
+        public ProgramFixture()
+        {
+            TestEnvironment.Init();
+            var start = ClickLogin("pnlGovernmentStandard");
+            var shown = new ManualResetEvent(false);
+            ui = new Thread(() =>
+            {
+                EventHandler idle = null;
+                idle = (s, e) =>
+                {
+                    Main = Application.OpenForms.OfType<FmMain>().FirstOrDefault(f => f.Visible);
+                    if (Main != null)
+                    {
+                        Application.Idle -= idle;
+                        shown.Set();
+                    }
+                };
+                Application.Idle += idle;
+                start(new string[0]);
+            });
+            ui.IsBackground = true;
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(shown.WaitOne(60000), "the main window did not open");
+        }
+
+        /// <summary>
+        /// Clicks one of the login screen's areas and gives what the program runs next.
+        /// </summary>
+        public static Action<string[]> ClickLogin(string area)
+        {
+            using (var login = new FmLogin())
+            {
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(login.Controls[area], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+            }
+            return (Action<string[]>)typeof(FmLogin).Assembly.GetType("MMtools.Program").GetProperty("MainAction").GetValue(null);
+        }
+
+        /// <summary>
+        /// Runs on the UI thread, as a user's action does.
+        /// </summary>
+        public void Run(Action action)
+        {
+            Main.Invoke(action);
+        }
+
+        /// <summary>
+        /// Clicks an entry of the 视图 menu.
+        /// </summary>
+        public void ClickViewMenu(string name)
+        {
+            Run(() => ((ToolStripMenuItem)Main.MainMenuStrip.Items["menuView"]).DropDownItems[name].PerformClick());
+        }
+
+        public void Dispose()
+        {
+            TestModule.Instance.CancelClosing = false;
+            Run(Main.Close);
+            ui.Join(10000);
+        }
+    }
+}

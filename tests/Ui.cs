@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DirectUI.Core;
+
+namespace Tests
+{
+    /// <summary>
+    /// A user's mouse, keys and dialog answers, given to the program's windows on the UI thread.
+    /// </summary>
+    public static class Ui
+    {
+        private static void Raise(Control host, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
+                .Invoke(host, new object[] { e });
+        }
+
+        /// <summary>
+        /// Moves to a point of an element, presses and releases a button there.
+        /// </summary>
+        public static void Click(Control host, DUIControl element, Point local, MouseButtons button = MouseButtons.Left)
+        {
+            Point p = host.PointToClient(element.PointToScreen(local));
+            Raise(host, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
+            Raise(host, "OnMouseDown", new MouseEventArgs(button, 1, p.X, p.Y, 0));
+            Raise(host, "OnMouseUp", new MouseEventArgs(button, 1, p.X, p.Y, 0));
+        }
+
+        public static void Click(Control host, DUIControl element, MouseButtons button = MouseButtons.Left)
+        {
+            Click(host, element, new Point(element.Width / 2, element.Height / 2), button);
+        }
+
+        public static void Key(Control host, Keys keys)
+        {
+            Raise(host, "OnKeyDown", new KeyEventArgs(keys));
+        }
+
+        /// <summary>
+        /// Answers the next modal window the program opens.
+        /// </summary>
+        public static void AnswerNextDialog(Action<Form> answer)
+        {
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (dialog != null)
+                {
+                    Application.Idle -= idle;
+                    answer(dialog);
+                }
+            };
+            Application.Idle += idle;
+        }
+
+        public static void AnswerFileDialog(params string[] files)
+        {
+            AnswerNextDialog(f =>
+            {
+                Find<ComboBox>(f).First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = string.Join(" ", files.Select(n => "\"" + n + "\""));
+                Find<Button>(f).First(b => b.Text == "Open").PerformClick();
+            });
+        }
+
+        public static void AcceptNextDialog()
+        {
+            AnswerNextDialog(f => Find<Button>(f).First(b => b.Text == "OK").PerformClick());
+        }
+
+        private static IEnumerable<T> Find<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T)
+                {
+                    yield return (T)child;
+                }
+                foreach (var inner in Find<T>(child))
+                {
+                    yield return inner;
+                }
+            }
+        }
+    }
+}
