@@ -35,6 +35,13 @@ namespace Tests
             Click(host, element, new Point(element.Width / 2, element.Height / 2), button);
         }
 
+        public static void DoubleClick(Control host, DUIControl element)
+        {
+            Point p = host.PointToClient(element.PointToScreen(new Point(element.Width / 2, element.Height / 2)));
+            Click(host, element);
+            Raise(host, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
+        }
+
         public static void Key(Control host, Keys keys)
         {
             Raise(host, "OnKeyDown", new KeyEventArgs(keys));

@@ -15,7 +15,7 @@ using DirectUI.Core;
 
 namespace MMMaterialV2Module
 {
-    public partial class FmMaterial : DockContentModule, IMaterialPlugin
+    public partial class FmMaterial : DockContentModule, IMaterialPlugin, IDockContentPlugin, INoticePlugin, IMenuPlugin
     {
         private static readonly object syncRoot = new object();
 

@@ -14,7 +14,9 @@ namespace MMMaterialV2Module
             // Runs the panel alone as a plain form, with no dock host and no open project.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new FmMaterial());
+            // The saved materials come through the same call the host makes.
+            FmMaterial.Instance.Loaded();
+            Application.Run(FmMaterial.Instance);
         }
     }
 }
