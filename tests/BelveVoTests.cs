@@ -25,11 +25,9 @@ namespace Tests
         public BelveVoTests(ProgramFixture program)
         {
             this.program = program;
-            program.ClickViewMenu("menuSence");
+            program.NewProject();
             program.Run(() =>
             {
-                Global.Project = new EProject();
-                FmSence.Instance.Initialize();
                 editor = FmSence.Instance.Controls.OfType<SenceEditor>().Single();
                 sences = editor.SEProject.SESences;
             });
@@ -52,10 +50,8 @@ namespace Tests
 
         private void ClickMenu(string text)
         {
-            var menu = (ContextMenuStrip)typeof(SenceContainer).GetField("contextMenuStrip", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             Ui.Click(editor, Container, new Point(Container.Width - 20, Container.Height - 20), MouseButtons.Right);
-            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
-            menu.Close();
+            Ui.ChooseFromMenu(typeof(SenceContainer), text);
         }
 
         [Fact]

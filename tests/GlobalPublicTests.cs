@@ -65,7 +65,7 @@ namespace Tests
             File.Copy(clip, copy, true);
             EAudio a1 = new EAudio { AudioPath = clip }, a2 = new EAudio { AudioPath = copy };
             Assert.Equal(a1.AudioPath, a2.AudioPath);
-            Assert.Single(Directory.GetFiles(Global.Project.AudioTempDirectory));
+            Assert.Single(Directory.GetFiles(Global.Project.AudioTempDirectory), f => File.ReadAllBytes(f).SequenceEqual(File.ReadAllBytes(clip)));
         }
 
         [Fact]

@@ -21,11 +21,9 @@ namespace Tests
         public MaterialTests(ProgramFixture program)
         {
             this.program = program;
-            program.ClickViewMenu("menuMaterial");
+            program.NewProject();
             program.Run(() =>
             {
-                Global.Project = new EProject();
-                FmSence.Instance.Initialize();
                 display = FmMaterial.Instance.Controls.OfType<MaterialsDisplay>().Single();
                 display.ClearPicture();
             });

@@ -3,7 +3,9 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using GlobalPublic;
 using MMtools;
+using ModuleCreator;
 using Xunit;
 
 namespace Tests
@@ -46,6 +48,22 @@ namespace Tests
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             Assert.True(shown.WaitOne(60000), "the main window did not open");
+            foreach (var panel in new[] { "menuSence", "menuMaterial", "menuTimeLine" })
+            {
+                ClickViewMenu(panel);
+            }
+        }
+
+        /// <summary>
+        /// A new empty project, shown in every module.
+        /// </summary>
+        public void NewProject()
+        {
+            Run(() =>
+            {
+                Global.Project = new EProject();
+                NoticeCreator.Instances.ForEach(n => n.Initialize());
+            });
         }
 
         /// <summary>

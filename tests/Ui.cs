@@ -35,6 +35,30 @@ namespace Tests
             Click(host, element, new Point(element.Width / 2, element.Height / 2), button);
         }
 
+        /// <summary>
+        /// Presses at one point of an element, moves to another and releases there.
+        /// </summary>
+        public static void Drag(Control host, DUIControl element, Point from, Point to)
+        {
+            Point p = host.PointToClient(element.PointToScreen(from));
+            Point q = new Point(p.X + to.X - from.X, p.Y + to.Y - from.Y);
+            Raise(host, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
+            Raise(host, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+            Raise(host, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, (p.X + q.X) / 2, (p.Y + q.Y) / 2, 0));
+            Raise(host, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, q.X, q.Y, 0));
+            Raise(host, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, q.X, q.Y, 0));
+        }
+
+        /// <summary>
+        /// Picks an entry of the right-click menu a class of the program keeps for its elements.
+        /// </summary>
+        public static void ChooseFromMenu(Type owner, string text)
+        {
+            var menu = (ContextMenuStrip)owner.GetField("contextMenuStrip", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
+            menu.Close();
+        }
+
         public static void DoubleClick(Control host, DUIControl element)
         {
             Point p = host.PointToClient(element.PointToScreen(new Point(element.Width / 2, element.Height / 2)));

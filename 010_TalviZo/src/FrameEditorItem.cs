@@ -7,7 +7,6 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 
 using DirectUI.Core;
-using DirectUI.Utilities;
 using DirectUI.Collection;
 
 using GlobalPublic;

@@ -17,7 +17,11 @@ namespace TalviZo
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new FmTimeLineEditor());
+            // The same calls the host makes; without them the panel stays empty.
+            FmTimeLineEditor.Instance.Loaded();
+            FmTimeLineEditor.Instance.Initialize();
+            FmTimeLineEditor.Instance.RegisterEvents();
+            Application.Run(FmTimeLineEditor.Instance);
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using GlobalPublic;
 using System.Windows.Forms;
 using DirectUI.Core;
-using DirectUI.Properties;
 
 using System.Drawing;
 

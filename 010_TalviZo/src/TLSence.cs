@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TalviZo.Properties;
 using GlobalPublic;
 using DirectUI.Collection;
 using DirectUI.Core;
