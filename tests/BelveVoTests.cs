@@ -107,7 +107,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ClicksSelectAScene_CtrlAAllOfThem_DeleteAndTheMenuRemoveThem()
+        public void ClicksAndCtrlClicksSelectScenes_CtrlAAllOfThem_DeleteAndTheMenuRemoveThem()
         {
             program.Run(() =>
             {
@@ -122,6 +122,10 @@ namespace Tests
                 Assert.Same(sences[0].eSence, Global.Project.CurrentSence);
                 Assert.Equal(new[] { sences[0].eSence }, selected);
                 FmSence.Instance.SenceSelected -= onSelected;
+                Ui.Holding(Keys.Control, () => Ui.Click(editor, sences[2], new Point(120, 100)));
+                Assert.Equal(new[] { sences[0], sences[2] }, sences.SelectedSESences);
+                Ui.Holding(Keys.Control, () => Ui.Click(editor, sences[0], new Point(120, 100)));
+                Assert.Equal(new[] { sences[2] }, sences.SelectedSESences);
 
                 Ui.Key(editor, Keys.Control | Keys.A);
                 Assert.Equal(3, sences.SelectedSESences.Count);

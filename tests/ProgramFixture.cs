@@ -48,7 +48,7 @@ namespace Tests
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             Assert.True(shown.WaitOne(60000), "the main window did not open");
-            foreach (var panel in new[] { "menuSence", "menuMaterial", "menuTimeLine" })
+            foreach (var panel in new[] { "menuSence", "menuMaterial", "menuTimeLine", "menuCanvas" })
             {
                 ClickViewMenu(panel);
             }

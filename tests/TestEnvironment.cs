@@ -37,7 +37,8 @@ namespace Tests
                 File.Delete(Path.Combine(bin, "BelveVo.UsefulColorSave.xml"));
                 File.Delete(Path.Combine(bin, "MMMaterialV2Module.MaterialLoader.xml"));
                 // Links, not copies: a module loaded from Plugin/ is then the very assembly the tests use.
-                foreach (var module in new[] { "Tests.dll", "MMInfoDisplayerModule.dll", "BelveVo.exe", "MMMaterialV2Module.exe", "TalviZo.exe" })
+                foreach (var module in new[] { "Tests.dll", "MMInfoDisplayerModule.dll", "BelveVo.exe", "MMMaterialV2Module.exe", "TalviZo.exe",
+                    "MMCanvasV2Module.dll", "MMHistoryRecordsModule.dll", "MMPropertiesModule.dll" })
                 {
                     symlink(Path.Combine(bin, module), Path.Combine(PluginPath, module));
                 }

@@ -66,6 +66,26 @@ namespace Tests
             Raise(host, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
         }
 
+        /// <summary>
+        /// Runs an action while modifier keys are held, as Mono's keyboard state reports them.
+        /// </summary>
+        public static void Holding(Keys modifiers, Action action)
+        {
+            var x11 = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            var keyboard = x11.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var state = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keyboard);
+            var keys = new[] { Keys.Shift, Keys.Control, Keys.Alt }.Where(k => (modifiers & k) == k).Select(k => k == Keys.Shift ? 0x10 : k == Keys.Control ? 0x11 : 0x12).ToList();
+            keys.ForEach(k => state[k] = 0x80);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                keys.ForEach(k => state[k] = 0);
+            }
+        }
+
         public static void Key(Control host, Keys keys)
         {
             Raise(host, "OnKeyDown", new KeyEventArgs(keys));

@@ -295,7 +295,7 @@ namespace MMCanvasV2Module
         /// Keeps the canvas's control list in step with this collection so each picture is both
         /// listed and drawn.
         /// </summary>
-        public class EditablePictureCollection : ItemCollection<Canvas, EditablePicture>
+        public class EditablePictureCollection : DirectUI.Collection.ItemCollection<Canvas, EditablePicture>
         {
             public EditablePictureCollection(Canvas owner)
                 : base(owner)

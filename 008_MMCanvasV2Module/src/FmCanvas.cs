@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 using CustomControl;
-using DirectUI;
 using DirectUI.Core;
 using ModuleCreator;
-using ModuleCreator.Common;
 using ModuleInterface;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Windows.Forms;
@@ -16,7 +14,7 @@ using System.Linq;
 namespace MMCanvasV2Module
 {
     //主舞台
-    public partial class FmCanvas : DockContentModule , ICanvasPlugin
+    public partial class FmCanvas : DockContentModule , ICanvasPlugin, IDockContentPlugin, INoticePlugin, IMenuPlugin
     {
         #region 单例
         private static FmCanvas _instance;

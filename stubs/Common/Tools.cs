@@ -62,8 +62,7 @@ namespace Common
             using (var attributes = new ImageAttributes())
             {
                 attributes.SetColorMatrix(matrix);
-                var points = new[] { dest.Location, new PointF(dest.Right, dest.Top), new PointF(dest.Left, dest.Bottom) };
-                g.DrawImage(image, points, new RectangleF(0, 0, image.Width, image.Height), GraphicsUnit.Pixel, attributes);
+                g.DrawImage(image, Rectangle.Round(dest), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, attributes);
             }
         }
 

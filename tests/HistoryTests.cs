@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using BelveVo;
+using GlobalPublic;
+using MMHistoryRecordsModule;
+using ModuleCreator;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("Program")]
+    public class HistoryTests
+    {
+        private readonly ProgramFixture program;
+
+        public HistoryTests(ProgramFixture program)
+        {
+            this.program = program;
+            program.NewProject();
+        }
+
+        [Fact]
+        public void TheNewestStepIsUndoneFirstAndAnIndexReadsWithoutTakingIt()
+        {
+            var history = new HistoryRecords();
+            var done = new List<string>();
+            Assert.Null(history.PopHisRecord());
+            history.DoHisRecord();
+            foreach (var name in new[] { "a", "b", "c" })
+            {
+                history.PushHisRecord(name, () => done.Add(name));
+            }
+            history.DoHisRecord();
+            history.PopHisRecord().OperateAction();
+            Assert.Equal(new[] { "c", "b" }, done);
+            history.DoHisRecord(0);
+            history.GetHisRecord(0).OperateAction();
+            Assert.Equal(new[] { "c", "b", "a", "a" }, done);
+            Assert.Null(history.GetHisRecord(1));
+            Assert.Same(HistoryRecords.Instance, HistoryRecordsCreator.Instance);
+        }
+
+        [Fact]
+        public void CtrlZInTheScenePanelUndoesAddingDeletingAndClearingScenes()
+        {
+            string red = TestEnvironment.Picture("red.png", 48, 64, Color.Red);
+            program.Run(() =>
+            {
+                var editor = FmSence.Instance.Controls.OfType<SenceEditor>().Single();
+                var container = (SenceContainer)editor.DUIControls[2];
+                System.Action undo = () => Ui.Holding(Keys.Control, () => Ui.Key(editor, Keys.Control | Keys.Z));
+                FmSence.Instance.CreateSence(red);
+                FmSence.Instance.CreateSence(red);
+                FmSence.Instance.CreateSence(red);
+                var scenes = Global.Project.Sences.Cast<ESence>().ToList();
+
+                undo();
+                Assert.Equal(scenes.Take(2), Global.Project.Sences);
+                Ui.Click(editor, editor.SEProject.SESences[0], new Point(120, 100));
+                Ui.Key(editor, Keys.Delete);
+                Assert.Equal(new[] { scenes[1] }, Global.Project.Sences);
+                undo();
+                Assert.Equal(scenes.Take(2), editor.SEProject.SESences.Select(s => s.eSence));
+                Assert.Equal(scenes.Take(2), Global.Project.Sences.OrderBy(s => scenes.IndexOf(s)));
+                container.CleanSence();
+                Assert.Empty(Global.Project.Sences);
+                undo();
+                Assert.Equal(2, Global.Project.Sences.Count);
+                Assert.Equal(2, editor.SEProject.SESences.Count);
+            });
+        }
+    }
+}
