@@ -92,7 +92,13 @@ namespace Tests
         /// </summary>
         public void ClickViewMenu(string name)
         {
-            Run(() => ((ToolStripMenuItem)Main.MainMenuStrip.Items["menuView"]).DropDownItems[name].PerformClick());
+            Run(() =>
+            {
+                var view = (ToolStripMenuItem)Main.MainMenuStrip.Items["menuView"];
+                view.ShowDropDown();
+                view.DropDownItems[name].PerformClick();
+                view.HideDropDown();
+            });
         }
 
         public void Dispose()

@@ -38,7 +38,7 @@ namespace Tests
                 File.Delete(Path.Combine(bin, "MMMaterialV2Module.MaterialLoader.xml"));
                 // Links, not copies: a module loaded from Plugin/ is then the very assembly the tests use.
                 foreach (var module in new[] { "Tests.dll", "MMInfoDisplayerModule.dll", "BelveVo.exe", "MMMaterialV2Module.exe", "TalviZo.exe",
-                    "MMCanvasV2Module.dll", "MMHistoryRecordsModule.dll", "MMPropertiesModule.dll" })
+                    "MMCanvasV2Module.dll", "MMHistoryRecordsModule.dll", "MMPropertiesModule.dll", "MMSimulatorModule.exe" })
                 {
                     symlink(Path.Combine(bin, module), Path.Combine(PluginPath, module));
                 }

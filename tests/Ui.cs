@@ -86,6 +86,30 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Clicks a point of a plain control.
+        /// </summary>
+        public static void Click(Control control, Point point)
+        {
+            Raise(control, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
+        }
+
+        /// <summary>
+        /// Waits, off the UI thread, for work the program does on other threads.
+        /// </summary>
+        public static void WaitUntil(Func<bool> done)
+        {
+            var timeout = DateTime.Now.AddSeconds(20);
+            while (!done())
+            {
+                if (DateTime.Now > timeout)
+                {
+                    throw new TimeoutException();
+                }
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
         public static void Key(Control host, Keys keys)
         {
             Raise(host, "OnKeyDown", new KeyEventArgs(keys));

@@ -379,7 +379,9 @@ namespace MMSimulatorModule
                     }), null);
 
                 //将场景的 回播图片读入，作为当前场景每一帧的背景图片
-                Image backImage = Tools.CloneImage(Image.FromFile(ss.BackPic));
+                // Read through the file API: Mono's GDI+ takes the path's backslashes as part of
+                // the file name.
+                Image backImage = Tools.CloneImage(ss.BackPic);
                 // A scene without image layers becomes one still frame and never starts the timer
                 // loop's audio pass.
                 if (ss.MFrame.Count == 0)
@@ -425,7 +427,7 @@ namespace MMSimulatorModule
                         Audios.Add(new PPCAudio() { AudioPath = a.AudioPath, StartTime = (int)a.Stime, ZIndex = a.Id });
                     });
                     currentLength = 0;
-                    Image imageFile = Tools.CloneImage(Image.FromFile(m.Pic));
+                    Image imageFile = Tools.CloneImage(m.Pic);
                     List<JSonEntity.JSonAnimate> animates = m.Animate.OfType<JSonEntity.JSonAnimate>().OrderBy(s => s.Id).ToList();
                     for (int i = 0; i < totalFrameCount; i++)
                     {

@@ -11,6 +11,9 @@ namespace MMSimulatorModule
         [STAThread]
         static void Main()
         {
+            // A blank project, as BelveVo's start sets, since the window is sized from its
+            // resolution.
+            GlobalPublic.Global.Project = new GlobalPublic.EProject();
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             // Runs the simulator window as the main form; closing it ends the application.

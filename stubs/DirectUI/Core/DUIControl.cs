@@ -279,31 +279,36 @@ namespace DirectUI.Core
             try
             {
                 Rectangle rest = ClientRectangle;
-                foreach (var child in DUIControls.Snapshot().Where(c => c.visible && c.dock != DockStyle.None))
+                foreach (var child in DUIControls.Snapshot().Where(c => c.dock != DockStyle.None))
                 {
+                    // A hidden child is placed too, so it has its size when shown, but takes no
+                    // room from the others.
+                    Rectangle taken = rest;
                     switch (child.dock)
                     {
                         case DockStyle.Top:
                             child.SetBounds(rest.X, rest.Y, rest.Width, child.Height);
-                            rest.Y += child.Height;
-                            rest.Height -= child.Height;
+                            taken = new Rectangle(rest.X, rest.Y + child.Height, rest.Width, rest.Height - child.Height);
                             break;
                         case DockStyle.Bottom:
                             child.SetBounds(rest.X, rest.Bottom - child.Height, rest.Width, child.Height);
-                            rest.Height -= child.Height;
+                            taken = new Rectangle(rest.X, rest.Y, rest.Width, rest.Height - child.Height);
                             break;
                         case DockStyle.Left:
                             child.SetBounds(rest.X, rest.Y, child.Width, rest.Height);
-                            rest.X += child.Width;
-                            rest.Width -= child.Width;
+                            taken = new Rectangle(rest.X + child.Width, rest.Y, rest.Width - child.Width, rest.Height);
                             break;
                         case DockStyle.Right:
                             child.SetBounds(rest.Right - child.Width, rest.Y, child.Width, rest.Height);
-                            rest.Width -= child.Width;
+                            taken = new Rectangle(rest.X, rest.Y, rest.Width - child.Width, rest.Height);
                             break;
                         case DockStyle.Fill:
                             child.SetBounds(rest.X, rest.Y, Math.Max(0, rest.Width), Math.Max(0, rest.Height));
                             break;
+                    }
+                    if (child.visible)
+                    {
+                        rest = taken;
                     }
                 }
             }
