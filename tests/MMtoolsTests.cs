@@ -24,7 +24,7 @@ namespace Tests
             var main = program.Main;
             Assert.True(main.IsProfessional);
             Assert.NotNull(Global.Project);
-            Assert.Equal(new[] { "Loaded", "Initialize", "RegisterEvents" }, TestModule.Instance.Calls.GetRange(0, 3));
+            Assert.Equal(new[] { "Loaded", "Initialize", "RegisterEvents" }, program.StartupCalls);
             program.Run(() =>
             {
                 var view = (ToolStripMenuItem)main.MainMenuStrip.Items["menuView"];

@@ -22,6 +22,11 @@ namespace Tests
     public class ProgramFixture : IDisposable
     {
         public FmMain Main { get; private set; }
+
+        /// <summary>
+        /// What the main window called on the tests' module as it opened.
+        /// </summary>
+        public string[] StartupCalls { get; private set; }
         private readonly Thread ui;
 
         public ProgramFixture()
@@ -48,6 +53,7 @@ namespace Tests
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             Assert.True(shown.WaitOne(60000), "the main window did not open");
+            StartupCalls = TestModule.Instance.Calls.ToArray();
             foreach (var panel in new[] { "menuSence", "menuMaterial", "menuTimeLine", "menuCanvas" })
             {
                 ClickViewMenu(panel);

@@ -116,14 +116,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// Answers the next modal window the program opens.
+        /// Answers the next modal window the program opens; the action returned stops waiting.
         /// </summary>
-        public static void AnswerNextDialog(Action<Form> answer)
+        public static Action AnswerNextDialog(Action<Form> answer, string kind = "")
         {
             EventHandler idle = null;
             idle = (s, e) =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && f.GetType().Name.EndsWith(kind));
                 if (dialog != null)
                 {
                     Application.Idle -= idle;
@@ -131,14 +131,16 @@ namespace Tests
                 }
             };
             Application.Idle += idle;
+            return () => Application.Idle -= idle;
         }
 
         public static void AnswerFileDialog(params string[] files)
         {
             AnswerNextDialog(f =>
             {
-                Find<ComboBox>(f).First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = string.Join(" ", files.Select(n => "\"" + n + "\""));
-                Find<Button>(f).First(b => b.Text == "Open").PerformClick();
+                Find<ComboBox>(f).First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text =
+                    files.Length == 1 ? files[0] : string.Join(" ", files.Select(n => "\"" + n + "\""));
+                Find<Button>(f).First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
             });
         }
 
