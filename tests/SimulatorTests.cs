@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -62,9 +63,19 @@ namespace Tests
             get { return FmMobileSimlutar.Instance.Controls.OfType<MobileScreen>().Single(); }
         }
 
+        /// <summary>
+        /// Until the scene has been loaded and played to its end; checked again a little later, as
+        /// playing starts just after loading ends.
+        /// </summary>
         private void WaitForPlayback()
         {
-            Ui.WaitUntil(() => !Field<bool>(Screen, "isLoading") && !Field<bool>(Screen, "isPlaying") && Screen.PlayFrameCount > 0);
+            Func<bool> ended = () => !Field<bool>(Screen, "isLoading") && !Field<bool>(Screen, "isPlaying") && Screen.PlayFrameCount > 0;
+            do
+            {
+                Ui.WaitUntil(ended);
+                System.Threading.Thread.Sleep(150);
+            }
+            while (!ended());
         }
 
         [Fact]

@@ -313,7 +313,7 @@ namespace AutoUpdateClientLib
                                             OnRequestFileDownload(currentRequestDownLoadFile.FullName, currentRequestDownLoadFile.Size);
                                             LoadFilePart();
 
-                                            string tempFilePath = Path.GetDirectoryName(tempFile);
+                                            string tempFilePath = Path.GetDirectoryName(tempFile.Replace('\\', Path.DirectorySeparatorChar));
                                             if (tempFilePath != "" && !Directory.Exists(tempFilePath))
                                                 Directory.CreateDirectory(tempFilePath);
                                             currentFileStream = new FileStream(tempFile, FileMode.Create, FileAccess.ReadWrite);
@@ -443,10 +443,11 @@ namespace AutoUpdateClientLib
         }
         private static bool IsInsideFolder(string baseFolder, string path)
         {
-            string root = Path.GetFullPath(baseFolder + "\\");
+            // Backslashes are made the platform's separators first, as Mono keeps them in names.
+            string root = Path.GetFullPath((baseFolder + "\\").Replace('\\', Path.DirectorySeparatorChar));
             if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 root += Path.DirectorySeparatorChar;
-            string full = Path.GetFullPath(path);
+            string full = Path.GetFullPath(path.Replace('\\', Path.DirectorySeparatorChar));
             return full.Length > root.Length && full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
         private void GetUpdateFile()
@@ -564,7 +565,7 @@ namespace AutoUpdateClientLib
                 }
                 else if (statrPos + packLength == this.currentRequestDownLoadFile.Size)
                 {
-                    this.filePartList.Add(new FilePart { Size = this.packageSize, StartPostion = statrPos, EndPostion = statrPos + packLength });
+                    this.filePartList.Add(new FilePart { Size = packLength, StartPostion = statrPos, EndPostion = statrPos + packLength - 1 });
                     break;
                 }
                 else
@@ -761,7 +762,7 @@ namespace AutoUpdateClientLib
             {
                 try
                 {
-                    string newpath = filePath.Replace(Public.GetTempUpdateFilePath + "\\", "");
+                    string newpath = filePath.Replace(Public.GetTempUpdateFilePath + Path.DirectorySeparatorChar, "");
                     string oldpath = AppDomain.CurrentDomain.BaseDirectory + "\\" + newpath;
                     string oldpPath = Path.GetDirectoryName(oldpath);
                     if (!Directory.Exists(oldpPath))
@@ -783,7 +784,7 @@ namespace AutoUpdateClientLib
                 try
                 {
                     OnSetuping(deleteFile.FileFullname);
-                    File.Delete(deleteFile.FileFullname);
+                    File.Delete(deleteFile.FileFullname.Replace('\\', Path.DirectorySeparatorChar));
                     clientUpdateFilePackage.UpdateFileList.Remove(deleteFile);
                 }
                 catch
