@@ -160,22 +160,29 @@ namespace DirectUI.Core
             return vertical ? new Rectangle(track.X, track.Y + at, track.Width, thumb) : new Rectangle(track.X + at, track.Y, thumb, track.Height);
         }
 
+        private Rectangle VerticalThumb
+        {
+            get { return Thumb(VerticalTrack, ScrollPosition.Y, MaxScroll.Height, ClientRectangle.Height, true); }
+        }
+
+        private Rectangle HorizontalThumb
+        {
+            get { return Thumb(HorizontalTrack, ScrollPosition.X, MaxScroll.Width, ClientRectangle.Width, false); }
+        }
+
         internal override void PaintChrome(Graphics g)
         {
             bool vertical, horizontal;
             Bars(out vertical, out horizontal);
-            Rectangle client = ClientRectangle;
-            Size max = MaxScroll;
-            Point position = ScrollPosition;
             if (vertical)
             {
                 g.FillRectangle(SystemBrushes.ControlLight, VerticalTrack);
-                g.FillRectangle(SystemBrushes.ControlDark, Thumb(VerticalTrack, position.Y, max.Height, client.Height, true));
+                g.FillRectangle(SystemBrushes.ControlDark, VerticalThumb);
             }
             if (horizontal)
             {
                 g.FillRectangle(SystemBrushes.ControlLight, HorizontalTrack);
-                g.FillRectangle(SystemBrushes.ControlDark, Thumb(HorizontalTrack, position.X, max.Width, client.Width, false));
+                g.FillRectangle(SystemBrushes.ControlDark, HorizontalThumb);
             }
         }
 
@@ -199,14 +206,17 @@ namespace DirectUI.Core
             draggingH = horizontal && HorizontalTrack.Contains(e.Location);
             dragStart = e.Location;
             dragScroll = ScrollPosition;
-            if (draggingV && !Thumb(VerticalTrack, dragScroll.Y, MaxScroll.Height, ClientRectangle.Height, true).Contains(e.Location))
+            // A press on a track beside its thumb scrolls a page that way instead of dragging.
+            Rectangle thumb = VerticalThumb;
+            if (draggingV && !thumb.Contains(e.Location))
             {
-                ScrollPosition = new Point(dragScroll.X, dragScroll.Y + (e.Y < Thumb(VerticalTrack, dragScroll.Y, MaxScroll.Height, ClientRectangle.Height, true).Y ? -1 : 1) * ClientRectangle.Height);
+                ScrollPosition = new Point(dragScroll.X, dragScroll.Y + (e.Y < thumb.Y ? -1 : 1) * ClientRectangle.Height);
                 draggingV = false;
             }
-            if (draggingH && !Thumb(HorizontalTrack, dragScroll.X, MaxScroll.Width, ClientRectangle.Width, false).Contains(e.Location))
+            thumb = HorizontalThumb;
+            if (draggingH && !thumb.Contains(e.Location))
             {
-                ScrollPosition = new Point(dragScroll.X + (e.X < Thumb(HorizontalTrack, dragScroll.X, MaxScroll.Width, ClientRectangle.Width, false).X ? -1 : 1) * ClientRectangle.Width, dragScroll.Y);
+                ScrollPosition = new Point(dragScroll.X + (e.X < thumb.X ? -1 : 1) * ClientRectangle.Width, dragScroll.Y);
                 draggingH = false;
             }
             base.OnMouseDown(e);
@@ -216,14 +226,12 @@ namespace DirectUI.Core
         {
             if (draggingV)
             {
-                Rectangle track = VerticalTrack;
-                int free = Math.Max(1, track.Height - Thumb(track, 0, MaxScroll.Height, ClientRectangle.Height, true).Height);
+                int free = Math.Max(1, VerticalTrack.Height - VerticalThumb.Height);
                 ScrollPosition = new Point(dragScroll.X, dragScroll.Y + (e.Y - dragStart.Y) * MaxScroll.Height / free);
             }
             if (draggingH)
             {
-                Rectangle track = HorizontalTrack;
-                int free = Math.Max(1, track.Width - Thumb(track, 0, MaxScroll.Width, ClientRectangle.Width, false).Width);
+                int free = Math.Max(1, HorizontalTrack.Width - HorizontalThumb.Width);
                 ScrollPosition = new Point(dragScroll.X + (e.X - dragStart.X) * MaxScroll.Width / free, dragScroll.Y);
             }
             base.OnMouseMove(e);
