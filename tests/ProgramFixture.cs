@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using GlobalPublic;
+using MMMaterialV2Module;
 using MMtools;
 using ModuleCreator;
 using Xunit;
@@ -105,6 +106,20 @@ namespace Tests
                 view.DropDownItems[name].PerformClick();
                 view.HideDropDown();
             });
+        }
+
+        /// <summary>
+        /// Puts a picture into the material library and double-clicks it, as a user adds a
+        /// material to the selected scene; on the UI thread.
+        /// </summary>
+        public static EMaterial AddMaterial(string picture)
+        {
+            var display = FmMaterial.Instance.Controls.OfType<MaterialsDisplay>().Single();
+            display.CreatePicture(picture);
+            var pictures = ((PictureContainer)display.DUIControls[1]).Pictures;
+            Ui.DoubleClick(display, pictures[pictures.Count - 1]);
+            var materials = Global.Project.CurrentSence.Materials;
+            return materials[materials.Count - 1];
         }
 
         public void Dispose()

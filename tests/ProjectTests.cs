@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using BelveVo;
 using GlobalPublic;
 using MMCanvasV2Module;
-using MMMaterialV2Module;
 using MMtools;
 using TalviZo;
 using Xunit;
@@ -45,11 +44,7 @@ namespace Tests
                 FmSence.Instance.CreateSence(scene1);
                 FmSence.Instance.CreateSence(scene2);
                 FmSence.Instance.CurrentSence = Global.Project.Sences[0];
-                var display = FmMaterial.Instance.Controls.OfType<MaterialsDisplay>().Single();
-                display.CreatePicture(material);
-                var pictures = ((PictureContainer)display.DUIControls[1]).Pictures;
-                Ui.DoubleClick(display, pictures[pictures.Count - 1]);
-                Global.Project.Sences[0].Materials[0].Audios.Add(new EAudio { AudioPath = clip });
+                ProgramFixture.AddMaterial(material).Audios.Add(new EAudio { AudioPath = clip });
             });
         }
 

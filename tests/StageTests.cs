@@ -7,7 +7,6 @@ using BelveVo;
 using DirectUI.Core;
 using GlobalPublic;
 using MMCanvasV2Module;
-using MMMaterialV2Module;
 using MMPropertiesModule;
 using TalviZo;
 using Xunit;
@@ -39,15 +38,8 @@ namespace Tests
                 timeLine = FmTimeLineEditor.Instance.Controls.OfType<TimeLineEditor>().Single();
                 FmSence.Instance.CreateSence(scene);
                 sence = Global.Project.CurrentSence;
-                var display = FmMaterial.Instance.Controls.OfType<MaterialsDisplay>().Single();
-                foreach (var picture in new[] { green, gray })
-                {
-                    display.CreatePicture(picture);
-                    var pictures = ((PictureContainer)display.DUIControls[1]).Pictures;
-                    Ui.DoubleClick(display, pictures[pictures.Count - 1]);
-                }
-                big = sence.Materials[0];
-                small = sence.Materials[1];
+                big = ProgramFixture.AddMaterial(green);
+                small = ProgramFixture.AddMaterial(gray);
             });
         }
 

@@ -8,7 +8,6 @@ using BelveVo;
 using DirectUI.Controls;
 using DirectUI.Core;
 using GlobalPublic;
-using MMMaterialV2Module;
 using NAudio.Wave;
 using TalviZo;
 using Xunit;
@@ -43,16 +42,9 @@ namespace Tests
 
         private TLSence TLSence { get { return editor.TLSence; } }
 
-        /// <summary>
-        /// Double-clicks a new picture of the material library, as a user adds a material.
-        /// </summary>
         private EMaterial AddMaterial(Color color)
         {
-            var display = FmMaterial.Instance.Controls.OfType<MaterialsDisplay>().Single();
-            display.CreatePicture(TestEnvironment.Picture(color.Name + ".png", 30, 20, color));
-            var pictures = ((PictureContainer)display.DUIControls[1]).Pictures;
-            Ui.DoubleClick(display, pictures[pictures.Count - 1]);
-            return sence.Materials[sence.Materials.Count - 1];
+            return ProgramFixture.AddMaterial(TestEnvironment.Picture(color.Name + ".png", 30, 20, color));
         }
 
         private TLMaterial Row(EMaterial material)
