@@ -51,24 +51,39 @@ namespace Tests
                 var editor = FmSence.Instance.Controls.OfType<SenceEditor>().Single();
                 var container = (SenceContainer)editor.DUIControls[2];
                 System.Action undo = () => Ui.Holding(Keys.Control, () => Ui.Key(editor, Keys.Control | Keys.Z));
-                FmSence.Instance.CreateSence(red);
-                FmSence.Instance.CreateSence(red);
-                FmSence.Instance.CreateSence(red);
+                System.Action<int[]> delete = indexes =>
+                {
+                    Ui.Click(editor, editor.SEProject.SESences[indexes[0]], new Point(120, 100));
+                    indexes.Skip(1).ToList().ForEach(i => Ui.Holding(Keys.Control, () => Ui.Click(editor, editor.SEProject.SESences[i], new Point(120, 100))));
+                    Ui.Key(editor, Keys.Delete);
+                };
+                for (int i = 0; i < 5; i++)
+                {
+                    FmSence.Instance.CreateSence(red);
+                }
                 var scenes = Global.Project.Sences.Cast<ESence>().ToList();
+                System.Action<IEnumerable<ESence>> shows = expected =>
+                {
+                    Assert.Equal(expected, editor.SEProject.SESences.Select(s => s.eSence));
+                    Assert.Equal(expected, Global.Project.Sences);
+                };
 
                 undo();
-                Assert.Equal(scenes.Take(2), Global.Project.Sences);
-                Ui.Click(editor, editor.SEProject.SESences[0], new Point(120, 100));
-                Ui.Key(editor, Keys.Delete);
-                Assert.Equal(new[] { scenes[1] }, Global.Project.Sences);
+                shows(scenes.Take(4));
+                delete(new[] { 0, 2 });
+                shows(new[] { scenes[1], scenes[3] });
                 undo();
-                Assert.Equal(scenes.Take(2), editor.SEProject.SESences.Select(s => s.eSence));
-                Assert.Equal(scenes.Take(2), Global.Project.Sences.OrderBy(s => scenes.IndexOf(s)));
+                shows(scenes.Take(4));
+                delete(new[] { 0, 2, 3 });
+                undo();
+                shows(scenes.Take(4));
+                delete(new[] { 0 });
+                undo();
+                shows(scenes.Take(4));
                 container.CleanSence();
                 Assert.Empty(Global.Project.Sences);
                 undo();
-                Assert.Equal(2, Global.Project.Sences.Count);
-                Assert.Equal(2, editor.SEProject.SESences.Count);
+                shows(scenes.Take(4));
             });
         }
     }

@@ -117,6 +117,20 @@ namespace Tests
                 // The key frame itself keeps its place; the timeline shows the new frame.
                 Assert.Equal(Point.Empty, big.KeyFrames[0].Location);
                 Assert.Single(row.TLKeyFrames[0].TLTweenAnimation.TLTweenFrames);
+
+                // A second move there; Ctrl+Z at frame 0 puts the tween frame back, one move at a
+                // time, and leaves frame 0 as it was.
+                Ui.Drag(stage, Picture(big), new Point(150, 100), new Point(150 + 20, 100 + 20));
+                MoveCursorTo(0);
+                Action undo = () => Ui.Holding(Keys.Control, () => Ui.Key(stage, Keys.Control | Keys.Z));
+                undo();
+                Assert.Equal(new Point(60, 30), frame.Location);
+                Assert.Equal(Point.Empty, big.KeyFrames[0].Location);
+                Assert.Equal(Point.Empty, Picture(big).Bounds.Location);
+                undo();
+                Assert.Equal(Point.Empty, frame.Location);
+                MoveCursorTo(2);
+                Assert.Equal(Point.Empty, Picture(big).Bounds.Location);
             });
         }
 

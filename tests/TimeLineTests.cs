@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BelveVo;
 using DirectUI.Controls;
+using DirectUI.Controls.ScrollBar;
 using DirectUI.Core;
 using GlobalPublic;
 using NAudio.Wave;
@@ -101,6 +102,23 @@ namespace Tests
                 Ui.Click(editor, ruler, new Point(5 * 9 + 4, 10));
                 Assert.Equal(5, editor.CurrentFrameIndex);
                 Assert.Equal(new[] { "Frame 5" }, events);
+
+                // Scrolled sideways, the frame under the mouse counts from the scrolled start.
+                AddMaterial(Color.Green);
+                var bar = editor.DUIControls[1].DUIControls.OfType<DUIHScrollBar>().Single();
+                Ui.Click(editor, bar, new Point(bar.Width - 2, 4));
+                int frame = (5 * 9 + 4 + bar.Value) / 9;
+                Assert.True(bar.Value > 0);
+                events.Clear();
+                Ui.Click(editor, ruler, new Point(5 * 9 + 4, 10));
+                Assert.Equal(frame, editor.CurrentFrameIndex);
+                Assert.Equal(new[] { "Frame " + frame }, events);
+                int mouseX = ruler.PointToScreen(new Point(5 * 9 + 4, 10)).X - editor.PointToScreen(Point.Empty).X;
+                Assert.InRange(mouseX - editor.DUIControls.OfType<DUICursor>().Single().X, -9, 9);
+                while (bar.Value > 0)
+                {
+                    Ui.Click(editor, bar, new Point(1, 4));
+                }
             });
         }
 
@@ -131,7 +149,12 @@ namespace Tests
                 Assert.Equal(row.TLKeyFrames[0].Right, bar.X);
                 Ui.Drag(editor, bar, new Point(7, 10), new Point(7 + 2 * 9, 10));
                 Assert.Equal(new[] { 40, 160 }, new[] { inserted.StartTime, inserted.EndTime });
-                Assert.Equal(new[] { "KeyFrameChanged", "KeyFrameChanged", "KeyFrameChanged" }, events.Where(e => e.StartsWith("KeyFrame")));
+                // Frames 10 to 12; its left edge dragged 40 px left starts it at frame 5 and keeps
+                // its end.
+                Ui.Drag(editor, bar, new Point(4, 10), new Point(4 + 9 * 9, 10));
+                Ui.Drag(editor, bar, new Point(1, 10), new Point(1 - 40, 10));
+                Assert.Equal(new[] { 200, 520 }, new[] { inserted.StartTime, inserted.EndTime });
+                Assert.Equal(5, events.Count(e => e == "KeyFrameChanged"));
 
                 Ui.Click(editor, bar, new Point(4, 10), MouseButtons.Right);
                 Ui.ChooseFromMenu(typeof(TLKeyFrame), "删除关键帧");

@@ -56,11 +56,12 @@ namespace BelveVo
         public event Action<ESence> SenceSelected;
         /// <summary>
         /// The project's list is updated before subscribers run, so handlers already see the new
-        /// scene in Global.Project.Sences.
+        /// scene in Global.Project.Sences, at its place in the panel (its ZIndex; the end for a new
+        /// scene).
         /// </summary>
         protected internal virtual void OnSenceCreated(ESence sence)
         {
-            Global.Project.Sences.Add(sence);
+            Global.Project.Sences.Insert(sence.ZIndex, sence);
             if (SenceCreated != null)
             {
                 SenceCreated(sence);

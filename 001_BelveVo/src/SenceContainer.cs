@@ -133,7 +133,9 @@ namespace BelveVo
         public void DeleteSelectedSence()
         {
             List<SESence> selectedSESencesBackup = new List<SESence>();
-            this.SenceEditor.SEProject.SESences.SelectedSESences.ForEach(s =>
+            // Removed from the highest ZIndex down: each Remove renumbers the scenes after it, so the
+            // ZIndex kept for the undo step stays the old place.
+            this.SenceEditor.SEProject.SESences.SelectedSESences.OrderByDescending(s => s.ZIndex).ToList().ForEach(s =>
             {
                 selectedSESencesBackup.Add(s);
                 this.SenceEditor.SEProject.SESences.Remove(s);

@@ -309,7 +309,7 @@ namespace MMSimulatorModule
         /// </summary>
         void Play()
         {
-            if (!isPlaying)
+            if (!isPlaying && Global.Project.Sences.Count > 0)
             {
                 Play(Global.Project.Sences[senceIndex]);
                 synchronizationContext.Post(delegate(object obj)
@@ -588,6 +588,8 @@ namespace MMSimulatorModule
         /// </summary>
         public void RefreshSenceCount()
         {
+            // Keeps the current scene inside the list when scenes are deleted.
+            senceIndex = Math.Max(0, Math.Min(senceIndex, Global.Project.Sences.Count - 1));
             bottomControlPanel.Text = (senceIndex + 1) + "/" + Global.Project.Sences.Count;
         }
 

@@ -172,24 +172,23 @@ namespace MMCanvasV2Module
                     //如果是原始帧，那么将原始缩略图进行处理
                     if (CMaterialFrame.ZIndex == 0)
                         ModuleCreator.SenceCreator.Instance.RefreshSenceThumbnail(CMaterialFrame.CMaterial.eMaterial.Sence);
-                    // The undo action restores the captured values on the picture and the shared
-                    // frame and refreshes the tween and thumbnail the same way as the edit.
+                    // The undo action restores the captured values into the edited frame, shown
+                    // on the picture only while that frame is the one showing, and refreshes the
+                    // tween and thumbnail the same way as the edit.
+                    CMaterialFrame editedFrame = CMaterialFrame;
                     ModuleCreator.HistoryRecordsCreator.Instance.PushHisRecord("素材属性变化", () =>
                     {
-                        X = xBackup;
-                        Y = yBackup;
-                        Width = wBackup;
-                        Height = hBackup;
-                        Opacity = oBackup;
-                        CMaterialFrame.X = X;
-                        CMaterialFrame.Y = Y;
-                        CMaterialFrame.Width = Width;
-                        CMaterialFrame.Height = Height;
-                        CMaterialFrame.Opacity = Opacity;
-                        CMaterialFrame.ResetCMaterialFrame();
+                        editedFrame.X = xBackup;
+                        editedFrame.Y = yBackup;
+                        editedFrame.Width = wBackup;
+                        editedFrame.Height = hBackup;
+                        editedFrame.Opacity = oBackup;
+                        editedFrame.ResetCMaterialFrame();
+                        if (CMaterialFrame == editedFrame)
+                            CMaterialFrame = editedFrame;
                         //如果是原始帧，那么将原始缩略图进行处理
-                        if (CMaterialFrame.ZIndex == 0)
-                            ModuleCreator.SenceCreator.Instance.RefreshSenceThumbnail(CMaterialFrame.CMaterial.eMaterial.Sence);
+                        if (editedFrame.ZIndex == 0)
+                            ModuleCreator.SenceCreator.Instance.RefreshSenceThumbnail(editedFrame.CMaterial.eMaterial.Sence);
                     });
                 }
             }

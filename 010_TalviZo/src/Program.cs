@@ -17,7 +17,9 @@ namespace TalviZo
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            // The same calls the host makes; without them the panel stays empty.
+            // The same calls the host makes; without them the panel stays empty. The scene panel
+            // the timeline calls is set up as the host does it.
+            (ModuleCreator.SenceCreator.Instance as ModuleInterface.INoticePlugin)?.Loaded();
             FmTimeLineEditor.Instance.Loaded();
             FmTimeLineEditor.Instance.Initialize();
             FmTimeLineEditor.Instance.RegisterEvents();

@@ -314,9 +314,10 @@ namespace TalviZo
         {
             if (e.Button == MouseButtons.Left)
             {
-                // Converts the ruler's X into cursor X by adding the scrolled minimum and
-                // subtracting one frame width.
-                var cursorX = e.X + cursor.MinX - TimeLineInfo.FrameWidth;
+                // Converts the ruler's X into cursor X by adding the scrolled minimum and the scroll
+                // offset (the cursor's setter takes the minimum off again) and subtracting one
+                // frame width.
+                var cursorX = e.X + cursor.MinX - mainContainer.EditorArea.DisplayRectangle.X - TimeLineInfo.FrameWidth;
                 // Clamps the cursor to the last whole frame cell, 2 pixels in. Example: width 505
                 // with FrameWidth 10 gives a limit of 500 - 2 = 498.
                 if (cursorX >= mainContainer.ClientRectangle.Width - (mainContainer.ClientRectangle.Width % TimeLineInfo.FrameWidth) - 2)
@@ -333,7 +334,7 @@ namespace TalviZo
         {
             if (e.Button == MouseButtons.Left)
             {
-                var cursorX = e.X + cursor.MinX - TimeLineInfo.FrameWidth;
+                var cursorX = e.X + cursor.MinX - mainContainer.EditorArea.DisplayRectangle.X - TimeLineInfo.FrameWidth;
                 if (cursorX >= mainContainer.ClientRectangle.Width - (mainContainer.ClientRectangle.Width % TimeLineInfo.FrameWidth) - 2)
                     cursorX = mainContainer.ClientRectangle.Width - (mainContainer.ClientRectangle.Width % TimeLineInfo.FrameWidth) - 2;
                 cursor.X = cursorX;

@@ -96,7 +96,7 @@ namespace DirectUI.Core
         {
             if (FocusedElement != null && FocusedElement.Host == null)
             {
-                FocusedElement = null;
+                SetFocus(null);
             }
             if (captured != null && captured.Host == null)
             {
