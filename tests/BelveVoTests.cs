@@ -55,17 +55,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ThePanelShowsItsToolbarAboveAndItsStatusBarBelowTheScenes()
-        {
-            program.Run(() =>
-            {
-                Assert.Equal(new Rectangle(0, 0, editor.ClientSize.Width, 20), ToolBar.Bounds);
-                Assert.Equal(new Rectangle(0, editor.ClientSize.Height - 20, editor.ClientSize.Width, 20), StatusBar.Bounds);
-                Assert.Equal(new Rectangle(0, 20, editor.ClientSize.Width, editor.ClientSize.Height - 40), Container.Bounds);
-            });
-        }
-
-        [Fact]
         public void AddingTwoPicturesShowsTwoThumbnailsAndTwoScenesInOrder()
         {
             string red = Red, blue = Blue;

@@ -23,7 +23,7 @@ namespace Tests
 
             var main = program.Main;
             Assert.True(main.IsProfessional);
-            Assert.NotNull(Global.Project);
+            Assert.True(program.StartedANewProject);
             Assert.Equal(new[] { "Loaded", "Initialize", "RegisterEvents" }, program.StartupCalls);
             program.Run(() =>
             {

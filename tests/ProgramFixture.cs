@@ -28,11 +28,17 @@ namespace Tests
         /// What the main window called on the tests' module as it opened.
         /// </summary>
         public string[] StartupCalls { get; private set; }
+
+        /// <summary>
+        /// Whether the main window put a new project in place of the one set before it opened.
+        /// </summary>
+        public bool StartedANewProject { get; private set; }
         private readonly Thread ui;
 
         public ProgramFixture()
         {
             TestEnvironment.Init();
+            var before = Global.Project;
             var start = ClickLogin("pnlGovernmentStandard");
             var shown = new ManualResetEvent(false);
             ui = new Thread(() =>
@@ -55,6 +61,7 @@ namespace Tests
             ui.Start();
             Assert.True(shown.WaitOne(60000), "the main window did not open");
             StartupCalls = TestModule.Instance.Calls.ToArray();
+            StartedANewProject = Global.Project != null && Global.Project != before;
             foreach (var panel in new[] { "menuSence", "menuMaterial", "menuTimeLine", "menuCanvas" })
             {
                 ClickViewMenu(panel);

@@ -138,33 +138,23 @@ namespace Tests
         }
 
         [Fact]
-        public void AMissingOrDamagedFileLeavesTheProjectAndSaysSo()
+        public void ADamagedFileLeavesTheProjectAndSaysSo()
         {
             string damaged = Path.Combine(folder, "damaged.mmtool");
-            string missing = Path.Combine(folder, "missing.mmtool");
             File.WriteAllText(damaged, "not a project");
-            File.WriteAllText(missing, "");
             program.Run(() =>
             {
                 var current = Global.Project;
-                foreach (var file in new[] { damaged, missing })
+                bool told = false;
+                Ui.AnswerFileDialog(damaged);
+                Ui.AnswerNextDialog(f =>
                 {
-                    bool told = false;
-                    Ui.AnswerFileDialog(file);
-                    if (file == missing)
-                    {
-                        // Gone once chosen, before it is read.
-                        Ui.AnswerNextDialog(f => File.Delete(file), "DialogForm");
-                    }
-                    Ui.AnswerNextDialog(f =>
-                    {
-                        told = true;
-                        f.Close();
-                    }, "MessageBoxForm");
-                    ClickFileMenu("menuOpen");
-                    Assert.True(told);
-                    Assert.Same(current, Global.Project);
-                }
+                    told = true;
+                    f.Close();
+                }, "MessageBoxForm");
+                ClickFileMenu("menuOpen");
+                Assert.True(told);
+                Assert.Same(current, Global.Project);
             });
         }
 

@@ -19,7 +19,11 @@ namespace JSonEntity
 
         public string BackPic { get; set; }
 
-        public List<JSonFrame> MFrame { get; } = new List<JSonFrame>();
+        public List<JSonFrame> MFrame
+        {
+            get { return mFrame; }
+        }
+        private List<JSonFrame> mFrame = new List<JSonFrame>();
 
         /// <summary>
         /// Each key frame gives its state from its first to its last frame; inside a tween the
@@ -91,9 +95,17 @@ namespace JSonEntity
     {
         public string Pic { get; set; }
 
-        public List<JSonAudio> Audios { get; } = new List<JSonAudio>();
+        public List<JSonAudio> Audios
+        {
+            get { return audios; }
+        }
+        private List<JSonAudio> audios = new List<JSonAudio>();
 
-        public List<JSonAnimate> Animate { get; } = new List<JSonAnimate>();
+        public List<JSonAnimate> Animate
+        {
+            get { return animate; }
+        }
+        private List<JSonAnimate> animate = new List<JSonAnimate>();
 
         internal void Add(int time, Rectangle bounds, int opacity)
         {

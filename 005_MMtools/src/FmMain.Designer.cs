@@ -62,33 +62,33 @@ namespace MMtools
             this.menuNew.Name = "menuNew";
             this.menuNew.ShortcutKeys = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.N;
             this.menuNew.Text = "新建(N)";
-            this.menuNew.Click += (s, e) => this.CreateProject();
+            this.menuNew.Click += new System.EventHandler(this.menuNew_Click);
             // 
             // menuOpen
             // 
             this.menuOpen.Name = "menuOpen";
             this.menuOpen.ShortcutKeys = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O;
             this.menuOpen.Text = "打开(O)";
-            this.menuOpen.Click += (s, e) => this.OpenProject();
+            this.menuOpen.Click += new System.EventHandler(this.menuOpen_Click);
             // 
             // menuSave
             // 
             this.menuSave.Name = "menuSave";
             this.menuSave.ShortcutKeys = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S;
             this.menuSave.Text = "保存(S)";
-            this.menuSave.Click += (s, e) => this.SaveProject();
+            this.menuSave.Click += new System.EventHandler(this.menuSave_Click);
             // 
             // menuSaveAs
             // 
             this.menuSaveAs.Name = "menuSaveAs";
             this.menuSaveAs.Text = "另存为(A)";
-            this.menuSaveAs.Click += (s, e) => this.SaveAsProject();
+            this.menuSaveAs.Click += new System.EventHandler(this.menuSaveAs_Click);
             // 
             // menuExit
             // 
             this.menuExit.Name = "menuExit";
             this.menuExit.Text = "退出(X)";
-            this.menuExit.Click += (s, e) => this.Exit();
+            this.menuExit.Click += new System.EventHandler(this.menuExit_Click);
             // 
             // menuView
             // 

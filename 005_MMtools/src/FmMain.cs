@@ -194,9 +194,38 @@ namespace MMtools
             }
         }
 
+        #region 事件
+
+        private void menuNew_Click(object sender, EventArgs e)
+        {
+            CreateProject();
+        }
+
+        private void menuOpen_Click(object sender, EventArgs e)
+        {
+            OpenProject();
+        }
+
+        private void menuSave_Click(object sender, EventArgs e)
+        {
+            SaveProject();
+        }
+
+        private void menuSaveAs_Click(object sender, EventArgs e)
+        {
+            SaveAsProject();
+        }
+
+        private void menuExit_Click(object sender, EventArgs e)
+        {
+            Exit();
+        }
+
         private void menuView_DropDownOpening(object sender, EventArgs e)
         {
             RefreshMenus(menuView.DropDownItems);
         }
+
+        #endregion
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using CustomControl;
+using DirectUI;
 using DirectUI.Core;
 using ModuleCreator;
 using ModuleInterface;

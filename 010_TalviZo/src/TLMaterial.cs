@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
+using DirectUI;
 using DirectUI.Collection;
 using DirectUI.Core;
 using DirectUI.Controls;

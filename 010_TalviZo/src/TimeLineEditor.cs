@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Timers;
 
+using DirectUI;
 using DirectUI.Collection;
 using DirectUI.Core;
 using DirectUI.Controls;

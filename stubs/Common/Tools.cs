@@ -48,11 +48,6 @@ namespace Common
             }
         }
 
-        public static Image CloneImage(Image image)
-        {
-            return new Bitmap(image);
-        }
-
         /// <summary>
         /// Draws the whole image scaled into dest with an opacity from 0 to 1.
         /// </summary>

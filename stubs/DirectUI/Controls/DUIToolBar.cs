@@ -1,6 +1,5 @@
 // Stand-in for the windowless UI library DirectUI, which is not in the repository and cannot be
 // had: written from the parts' call sites only.
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 using DirectUI.Collection;
@@ -44,12 +43,10 @@ namespace DirectUI.Controls
     }
 
     /// <summary>
-    /// A toolbar button showing its Image, framed while the mouse is over it.
+    /// A toolbar button showing its Image.
     /// </summary>
     public class DUIToolBarItem : DUIButton
     {
-        private bool hovered;
-
         public DUIToolBarItem()
         {
             Border.BorderWidth = 0;
@@ -57,30 +54,12 @@ namespace DirectUI.Controls
 
         public Image Image { get; set; }
 
-        public override void OnMouseEnter(EventArgs e)
-        {
-            hovered = true;
-            Invalidate();
-            base.OnMouseEnter(e);
-        }
-
-        public override void OnMouseLeave(EventArgs e)
-        {
-            hovered = false;
-            Invalidate();
-            base.OnMouseLeave(e);
-        }
-
         public override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             if (Image != null)
             {
                 e.Graphics.DrawImage(Image, ClientRectangle);
-            }
-            if (hovered)
-            {
-                e.Graphics.DrawRectangle(Pens.Yellow, 0, 0, Width - 1, Height - 1);
             }
         }
     }

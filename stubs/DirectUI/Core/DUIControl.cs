@@ -459,14 +459,6 @@ namespace DirectUI.Core
             return host == null ? point : host.Control.PointToScreen(PointToHost(point));
         }
 
-        /// <summary>
-        /// Scrolls by a wheel turn; false when this element does not scroll.
-        /// </summary>
-        internal virtual bool ScrollByWheel(int delta)
-        {
-            return false;
-        }
-
         public virtual Cursor GetCursor(Point mouseLocation)
         {
             return Cursors.Default;

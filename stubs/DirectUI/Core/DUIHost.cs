@@ -33,7 +33,6 @@ namespace DirectUI.Core
             control.MouseMove += OnMouseMove;
             control.MouseUp += OnMouseUp;
             control.MouseDoubleClick += OnMouseDoubleClick;
-            control.MouseWheel += OnMouseWheel;
             control.MouseLeave += (s, e) => SetHovered(null);
             control.KeyDown += (s, e) =>
             {
@@ -214,13 +213,6 @@ namespace DirectUI.Core
             if (target != null)
             {
                 Dispatch(target, e, (c, a) => c.OnMouseDoubleClick(a));
-            }
-        }
-
-        private void OnMouseWheel(object sender, MouseEventArgs e)
-        {
-            for (var c = HitTest(e.Location); c != null && !c.ScrollByWheel(e.Delta); c = c.Parent)
-            {
             }
         }
     }

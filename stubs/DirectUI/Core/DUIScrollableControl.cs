@@ -243,17 +243,6 @@ namespace DirectUI.Core
             base.OnMouseUp(e);
         }
 
-        internal override bool ScrollByWheel(int delta)
-        {
-            bool vertical, horizontal;
-            Bars(out vertical, out horizontal);
-            if (vertical)
-            {
-                ScrollPosition = new Point(ScrollPosition.X, ScrollPosition.Y - delta / 120 * 40);
-            }
-            return vertical;
-        }
-
         /// <summary>
         /// The child at a point of this element (in its client coordinates), or null.
         /// </summary>
