@@ -10,7 +10,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Threading;
 using SocketLib.Compression;
 using SocketLib.Share;
@@ -81,19 +80,11 @@ namespace UpdateServer
             return Directory.GetFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).Select(path => new UpdateFile
             {
                 FileFullname = path.Substring(folder.Length + 1).Replace(Path.DirectorySeparatorChar, '\\'),
-                FileCheckNum = Md5(path),
-                FileLength = new FileInfo(path).Length,
+                // The client's own checksum and length, so that unchanged files compare equal.
+                FileCheckNum = AutoUpdateClientLib.Tools.GetMD5CheckNum(path),
+                FileLength = AutoUpdateClientLib.Tools.GetFileLength(path),
                 FileVersion = FileVersionInfo.GetVersionInfo(path).FileVersion ?? ""
             }).ToList();
-        }
-
-        private static string Md5(string path)
-        {
-            using (var md5 = MD5.Create())
-            using (var stream = File.OpenRead(path))
-            {
-                return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", "");
-            }
         }
 
         private void Serve(TcpClient client)

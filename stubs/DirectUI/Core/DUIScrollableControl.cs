@@ -152,7 +152,10 @@ namespace DirectUI.Core
             }
         }
 
-        private static Rectangle Thumb(Rectangle track, int position, int max, int view, bool vertical)
+        /// <summary>
+        /// A bar's thumb on its track: as long as the view is of the whole, placed by position.
+        /// </summary>
+        internal static Rectangle Thumb(Rectangle track, int position, int max, int view, bool vertical)
         {
             int length = vertical ? track.Height : track.Width;
             int thumb = Math.Max(12, length * view / Math.Max(1, view + max));

@@ -66,13 +66,7 @@ namespace DirectUI.Controls.ScrollBar
 
         private Rectangle Thumb
         {
-            get
-            {
-                int max = Maximum(), view = Math.Max(1, ViewSize());
-                int thumb = Math.Max(12, Width * view / (view + max));
-                int at = max == 0 ? 0 : (Width - thumb) * Value / max;
-                return new Rectangle(at, 0, thumb, Height);
-            }
+            get { return DUIScrollableControl.Thumb(ClientRectangle, Value, Maximum(), Math.Max(1, ViewSize()), false); }
         }
 
         public override void OnPaint(PaintEventArgs e)
