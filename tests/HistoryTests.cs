@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Windows.Forms;
 using BelveVo;
 using GlobalPublic;
 using MMHistoryRecordsModule;
@@ -50,13 +49,7 @@ namespace Tests
             {
                 var editor = FmSence.Instance.Controls.OfType<SenceEditor>().Single();
                 var container = (SenceContainer)editor.DUIControls[2];
-                System.Action undo = () => Ui.Holding(Keys.Control, () => Ui.Key(editor, Keys.Control | Keys.Z));
-                System.Action<int[]> delete = indexes =>
-                {
-                    Ui.Click(editor, editor.SEProject.SESences[indexes[0]], new Point(120, 100));
-                    indexes.Skip(1).ToList().ForEach(i => Ui.Holding(Keys.Control, () => Ui.Click(editor, editor.SEProject.SESences[i], new Point(120, 100))));
-                    Ui.Key(editor, Keys.Delete);
-                };
+                System.Action undo = () => Ui.Undo(editor);
                 for (int i = 0; i < 5; i++)
                 {
                     FmSence.Instance.CreateSence(red);
@@ -70,14 +63,14 @@ namespace Tests
 
                 undo();
                 shows(scenes.Take(4));
-                delete(new[] { 0, 2 });
+                ProgramFixture.DeleteScenes(0, 2);
                 shows(new[] { scenes[1], scenes[3] });
                 undo();
                 shows(scenes.Take(4));
-                delete(new[] { 0, 2, 3 });
+                ProgramFixture.DeleteScenes(0, 2, 3);
                 undo();
                 shows(scenes.Take(4));
-                delete(new[] { 0 });
+                ProgramFixture.DeleteScenes(0);
                 undo();
                 shows(scenes.Take(4));
                 container.CleanSence();

@@ -1,8 +1,10 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using BelveVo;
 using GlobalPublic;
 using MMMaterialV2Module;
 using MMtools;
@@ -127,6 +129,18 @@ namespace Tests
             Ui.DoubleClick(display, pictures[pictures.Count - 1]);
             var materials = Global.Project.CurrentSence.Materials;
             return materials[materials.Count - 1];
+        }
+
+        /// <summary>
+        /// Clicks the first of the scene panel's scenes at these indexes, Ctrl+clicks the others
+        /// and presses Delete; on the UI thread.
+        /// </summary>
+        public static void DeleteScenes(params int[] indexes)
+        {
+            var editor = FmSence.Instance.Controls.OfType<SenceEditor>().Single();
+            Ui.Click(editor, editor.SEProject.SESences[indexes[0]], new Point(120, 100));
+            indexes.Skip(1).ToList().ForEach(i => Ui.Holding(Keys.Control, () => Ui.Click(editor, editor.SEProject.SESences[i], new Point(120, 100))));
+            Ui.Key(editor, Keys.Delete);
         }
 
         public void Dispose()

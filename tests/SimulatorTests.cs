@@ -162,10 +162,7 @@ namespace Tests
                 Assert.Equal("2/3", bar.Text);
                 // The scenes from the one showing on are deleted: the count stays in the list and
                 // refresh plays the first.
-                var editor = FmSence.Instance.Controls.OfType<SenceEditor>().Single();
-                Ui.Click(editor, editor.SEProject.SESences[1], new Point(120, 100));
-                Ui.Holding(Keys.Control, () => Ui.Click(editor, editor.SEProject.SESences[2], new Point(120, 100)));
-                Ui.Key(editor, Keys.Delete);
+                ProgramFixture.DeleteScenes(1, 2);
                 Assert.Equal("1/1", bar.Text);
                 Ui.Click(bar, new Point(bar.Width / 6, bar.Height / 2));
             });

@@ -122,12 +122,11 @@ namespace Tests
                 // time, and leaves frame 0 as it was.
                 Ui.Drag(stage, Picture(big), new Point(150, 100), new Point(150 + 20, 100 + 20));
                 MoveCursorTo(0);
-                Action undo = () => Ui.Holding(Keys.Control, () => Ui.Key(stage, Keys.Control | Keys.Z));
-                undo();
+                Ui.Undo(stage);
                 Assert.Equal(new Point(60, 30), frame.Location);
                 Assert.Equal(Point.Empty, big.KeyFrames[0].Location);
                 Assert.Equal(Point.Empty, Picture(big).Bounds.Location);
-                undo();
+                Ui.Undo(stage);
                 Assert.Equal(Point.Empty, frame.Location);
                 MoveCursorTo(2);
                 Assert.Equal(Point.Empty, Picture(big).Bounds.Location);
@@ -145,7 +144,7 @@ namespace Tests
 
                 Ui.Drag(stage, Picture(big), new Point(150, 100), new Point(150 + 70, 100 + 80));
                 Assert.Equal(new Point(70, 80), big.KeyFrames[0].Location);
-                Ui.Holding(Keys.Control, () => Ui.Key(stage, Keys.Control | Keys.Z));
+                Ui.Undo(stage);
                 Assert.Equal(Point.Empty, big.KeyFrames[0].Location);
                 Assert.Equal(Point.Empty, Picture(big).Bounds.Location);
             });

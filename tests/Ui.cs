@@ -116,6 +116,14 @@ namespace Tests
         }
 
         /// <summary>
+        /// Ctrl+Z on a host.
+        /// </summary>
+        public static void Undo(Control host)
+        {
+            Holding(Keys.Control, () => Key(host, Keys.Control | Keys.Z));
+        }
+
+        /// <summary>
         /// Answers the next modal window the program opens; the action returned stops waiting.
         /// </summary>
         public static Action AnswerNextDialog(Action<Form> answer, string kind = "")
