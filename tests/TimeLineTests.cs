@@ -154,7 +154,13 @@ namespace Tests
                 Ui.Drag(editor, bar, new Point(4, 10), new Point(4 + 9 * 9, 10));
                 Ui.Drag(editor, bar, new Point(1, 10), new Point(1 - 40, 10));
                 Assert.Equal(new[] { 200, 520 }, new[] { inserted.StartTime, inserted.EndTime });
-                Assert.Equal(5, events.Count(e => e == "KeyFrameChanged"));
+                // Moved after a resize, or by part of a cell, it keeps its length.
+                Ui.Drag(editor, bar, new Point(4, 10), new Point(4 + 22, 10));
+                Assert.Equal(new[] { 280, 600 }, new[] { inserted.StartTime, inserted.EndTime });
+                Ui.Drag(editor, bar, new Point(bar.Width - 1, 10), new Point(bar.Width - 1 + 22, 10));
+                Ui.Drag(editor, bar, new Point(4, 10), new Point(4 + 5, 10));
+                Assert.Equal(new[] { 280, 680 }, new[] { inserted.StartTime, inserted.EndTime });
+                Assert.Equal(7, events.Count(e => e == "KeyFrameChanged"));
 
                 Ui.Click(editor, bar, new Point(4, 10), MouseButtons.Right);
                 Ui.ChooseFromMenu(typeof(TLKeyFrame), "删除关键帧");

@@ -490,10 +490,9 @@ namespace TalviZo
         {
             get
             {
-                // The right edge is rounded down to a cell edge on its own, so a drag of the left
-                // edge keeps the end: with cells of 8, X 21 and width 23 read as 16 and 24.
-                int right = base.X + base.Width;
-                return right - right % TimeLineInfo.FrameWidth - X;
+                // Width is also truncated to whole cells, so a bar drawn 23 px wide with cells of
+                // 8 counts as 16.
+                return base.Width - (base.Width % TimeLineInfo.FrameWidth);
             }
             set
             {

@@ -271,10 +271,11 @@ namespace DirectUI.Core
                 }
                 y = MinY.Value;
             }
+            // The far edge is kept from X and Y as read back, for an element whose getters snap.
             X = x;
             Y = y;
-            Width = w;
-            Height = h;
+            Width = x + w - X;
+            Height = y + h - Y;
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace DirectUI.Core
     {
         private bool autoScroll = true;
         private Point scroll;
-        private bool draggingV, draggingH;
+        private bool draggingV, draggingH, pressedOnBar;
         private Point dragStart, dragScroll;
 
         public ScrollProperties VerticalScroll { get; } = new ScrollProperties();
@@ -207,6 +207,7 @@ namespace DirectUI.Core
             Bars(out vertical, out horizontal);
             draggingV = vertical && VerticalTrack.Contains(e.Location);
             draggingH = horizontal && HorizontalTrack.Contains(e.Location);
+            pressedOnBar = draggingV || draggingH;
             dragStart = e.Location;
             dragScroll = ScrollPosition;
             // A press on a track beside its thumb scrolls a page that way instead of dragging.
@@ -222,7 +223,12 @@ namespace DirectUI.Core
                 ScrollPosition = new Point(dragScroll.X + (e.X < thumb.X ? -1 : 1) * ClientRectangle.Width, dragScroll.Y);
                 draggingH = false;
             }
-            base.OnMouseDown(e);
+            // As with a scroll bar control, a press on a bar and the move, click and release that
+            // follow it do not reach the element's own mouse events.
+            if (!pressedOnBar)
+            {
+                base.OnMouseDown(e);
+            }
         }
 
         public override void OnMouseMove(MouseEventArgs e)
@@ -237,13 +243,28 @@ namespace DirectUI.Core
                 int free = Math.Max(1, HorizontalTrack.Width - HorizontalThumb.Width);
                 ScrollPosition = new Point(dragScroll.X + (e.X - dragStart.X) * MaxScroll.Width / free, dragScroll.Y);
             }
-            base.OnMouseMove(e);
+            if (!pressedOnBar)
+            {
+                base.OnMouseMove(e);
+            }
+        }
+
+        public override void OnMouseClick(MouseEventArgs e)
+        {
+            if (!pressedOnBar)
+            {
+                base.OnMouseClick(e);
+            }
         }
 
         public override void OnMouseUp(MouseEventArgs e)
         {
             draggingV = draggingH = false;
-            base.OnMouseUp(e);
+            if (!pressedOnBar)
+            {
+                base.OnMouseUp(e);
+            }
+            pressedOnBar = false;
         }
 
         /// <summary>
