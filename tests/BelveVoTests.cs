@@ -92,6 +92,13 @@ namespace Tests
                 var button = ((DUIToolBar)ToolBar).Items.Single();
                 Ui.Click(editor, button);
                 Assert.Equal(2, Global.Project.Sences.Count);
+
+                // With no project open the click does nothing.
+                var project = Global.Project;
+                Global.Project = null;
+                Ui.Click(editor, button);
+                Global.Project = project;
+                Assert.Equal(2, project.Sences.Count);
             });
         }
 

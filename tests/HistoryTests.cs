@@ -50,6 +50,9 @@ namespace Tests
                 var editor = FmSence.Instance.Controls.OfType<SenceEditor>().Single();
                 var container = (SenceContainer)editor.DUIControls[2];
                 System.Action undo = () => Ui.Undo(editor);
+                FmSence.Instance.CreateSence(red);
+                undo();
+                Assert.Null(Global.Project.CurrentSence);
                 for (int i = 0; i < 5; i++)
                 {
                     FmSence.Instance.CreateSence(red);

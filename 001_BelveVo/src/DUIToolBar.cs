@@ -175,8 +175,9 @@ namespace BelveVo
             btn.BackColor = color;
             btn.Click += (s, e) =>
             {
-                // The image matches the project resolution, so a project must be open before a
-                // colour is clicked.
+                // The image matches the project resolution, so without an open project the
+                // click does nothing.
+                if (Global.Project == null) return;
                 using (Bitmap bitmap = new Bitmap(Global.Project.Resolution.Size.Width, Global.Project.Resolution.Size.Height))
                 {
                     using (Graphics g = Graphics.FromImage(bitmap))

@@ -62,8 +62,8 @@ namespace BelveVo
 
         public override void Clear()
         {
-            // Removes every DUIToolBarItem child, including the fixed add and palette buttons.
-            owner.DUIControls.OfType<DUIToolBarItem>().ToList().ForEach(d =>
+            // Removes the colour buttons only; the fixed add and palette buttons stay.
+            this.ToList().ForEach(d =>
             {
                 owner.DUIControls.Remove(d);
             });

@@ -120,10 +120,15 @@ namespace BelveVo
                 var selectSence = senceEditor1.SEProject.SESences.OfType<SESence>().FirstOrDefault(
                     s => s.eSence == value);
                 // Setting a scene that isn't in the editor changes nothing; the project's
-                // CurrentSence is only set through selection.
+                // CurrentSence is only set through selection, and null selects no scene.
                 if (selectSence != null)
                 {
                     selectSence.SetSelected();
+                }
+                else if (value == null)
+                {
+                    senceEditor1.SEProject.SESences.SelectedSESences.Clear();
+                    OnSenceSelected(null);
                 }
             }
         }

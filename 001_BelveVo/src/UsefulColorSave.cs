@@ -28,8 +28,8 @@ namespace BelveVo
         /// </summary>
         public void AddNewColor(Color color)
         {
-            // Matches on the Color value, so the same colour always maps to one entry.
-            UsefulColor usefulColor = usefulColors.FirstOrDefault(u => u.Color == color);
+            // Matches on the stored html code, so the same colour always maps to one entry.
+            UsefulColor usefulColor = usefulColors.FirstOrDefault(u => u.HtmlColors == ColorTranslator.ToHtml(color));
             if (usefulColor == null)
             {
                 usefulColor = new UsefulColor() { HtmlColors = ColorTranslator.ToHtml(color) };
@@ -50,7 +50,7 @@ namespace BelveVo
 
         public UsefulColor GetUsefulColor(Color color)
         {
-            return usefulColors.FirstOrDefault(u => u.Color == color);
+            return usefulColors.FirstOrDefault(u => u.HtmlColors == ColorTranslator.ToHtml(color));
         }
     }
 }
