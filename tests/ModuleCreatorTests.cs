@@ -4,13 +4,13 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// In the program's collection, so that the parts it finds are made on the program's UI
+    /// thread.
+    /// </summary>
+    [Collection("Program")]
     public class ModuleCreatorTests
     {
-        public ModuleCreatorTests()
-        {
-            TestEnvironment.Init();
-        }
-
         [Fact]
         public void APartInPluginIsFoundByInterfaceNameElseTheDefault()
         {

@@ -41,10 +41,12 @@ namespace Tests
         {
             TestEnvironment.Init();
             var before = Global.Project;
-            var start = ClickLogin("pnlGovernmentStandard");
             var shown = new ManualResetEvent(false);
+            // The login screen too is made on the UI thread: the first control made decides the
+            // thread that the program's posted work runs on.
             ui = new Thread(() =>
             {
+                var start = ClickLogin("pnlGovernmentStandard");
                 EventHandler idle = null;
                 idle = (s, e) =>
                 {

@@ -171,6 +171,41 @@ namespace Tests
             {
                 Assert.Equal(11, screen.PlayFrameCount);
                 FmMobileSimlutar.Instance.Close();
+                FmSence.Instance.CurrentSence = first;
+            });
+
+            // Opened again, the new window follows the scenes; a paused scene leaves the buttons
+            // working, and a scene whose picture is gone is not played but said so.
+            program.ClickViewMenu("menuSimlutar");
+            WaitForPlayback();
+            screen = Screen;
+            bar = screen.Controls.OfType<BottomControlPanel>().Single();
+            program.Run(() =>
+            {
+                FmSence.Instance.CreateSence(TestEnvironment.Picture("gone.png", 48, 64, Color.Yellow));
+                Assert.Equal("1/2", bar.Text);
+                File.Delete(Global.Project.Sences[1].ImagePath);
+                first.FPS = 5;
+                Ui.Click(bar, new Point(bar.Width / 6, bar.Height / 2));
+            });
+            Ui.WaitUntil(() => Field<bool>(screen, "isPlaying"));
+            bool told = false;
+            program.Run(() =>
+            {
+                screen.Pause();
+                Ui.AnswerNextDialog(f =>
+                {
+                    told = true;
+                    f.Close();
+                }, "MessageBoxForm");
+                Ui.Click(bar, new Point(bar.Width / 3 * 2, bar.Height / 2));
+            });
+            Ui.WaitUntil(() => told);
+            program.Run(() =>
+            {
+                Assert.Equal("2/2", bar.Text);
+                Assert.Equal(0, screen.PlayFrameCount);
+                FmMobileSimlutar.Instance.Close();
             });
         }
     }

@@ -17,6 +17,14 @@ namespace MMSimulatorModule
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                // The skin images are this form's own; a reopened preview loads its own.
+                foreach (System.Drawing.Image image in new[] { imagebottom, imagebottomPadding, imageleftbottom, imagelefttop, imagerightbottom, imagerighttop, imagetop, imagetopPadding, imageclose })
+                {
+                    image.Dispose();
+                }
+            }
             base.Dispose(disposing);
         }
 

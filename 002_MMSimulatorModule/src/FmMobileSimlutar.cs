@@ -657,11 +657,15 @@ namespace MMSimulatorModule
         public void Initialize()
         {
             // Initialize clears the screen and closes an open preview so it never shows scenes
-            // from a previous project.
-            mobileScreen.Clear();
-            if (this.Visible)
+            // from a previous project. The preview is the current instance: one reopened after a
+            // close is a new form.
+            if (instance != null)
             {
-                this.Close();
+                instance.mobileScreen.Clear();
+                if (instance.Visible)
+                {
+                    instance.Close();
+                }
             }
         }
 
@@ -671,9 +675,10 @@ namespace MMSimulatorModule
         public void RegisterEvents()
         {
             // The scene count is refreshed whenever a scene is created or deleted, so the preview
-            // stays in step with the project.
-            ModuleCreator.SenceCreator.Instance.SenceCreated += sence => mobileScreen.RefreshSenceCount();
-            ModuleCreator.SenceCreator.Instance.SenceDeleted += sence => mobileScreen.RefreshSenceCount();
+            // stays in step with the project; it is the current instance's, as a closed preview is
+            // disposed and a reopened one is a new form.
+            ModuleCreator.SenceCreator.Instance.SenceCreated += sence => { if (instance != null) instance.mobileScreen.RefreshSenceCount(); };
+            ModuleCreator.SenceCreator.Instance.SenceDeleted += sence => { if (instance != null) instance.mobileScreen.RefreshSenceCount(); };
         }
 
         /// <summary>

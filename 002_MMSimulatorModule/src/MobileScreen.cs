@@ -338,6 +338,7 @@ namespace MMSimulatorModule
         {
             Audios.OfType<PPCAudio>().ToList().ForEach(a => a.Pause());
             playTimer.Stop();
+            isPlaying = false;
         }
 
         /// <summary>
@@ -567,6 +568,18 @@ namespace MMSimulatorModule
                 isLoading = false;
                 // Set through the field so the restart does not repaint from the callback thread.
                 playFrameIndex = 0;
+                try
+                {
+                    ((Action)((System.Runtime.Remoting.Messaging.AsyncResult)iar).AsyncDelegate).EndInvoke(iar);
+                }
+                catch (Exception e)
+                {
+                    // A scene that fails to load, such as one whose picture is missing, is not
+                    // played; its half-built frames are dropped and the error is shown.
+                    Clear();
+                    synchronizationContext.Post(obj => ModuleCreator.InfoDisplayCreator.Instances[0].ShowError(e.Message), null);
+                    return;
+                }
                 if (frames.Count > 0)
                 {
                     playTimer.Start();
