@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Threading;
+using AutoUpdateClientLib;
 using SocketPackageLib;
 using Xunit;
 
@@ -109,6 +111,59 @@ namespace Tests
             Assert.Equal("changed", File.ReadAllText(Path.Combine(client, "a.txt")));
             Assert.False(File.Exists(Path.Combine(client, "sub", "c.txt")));
             Assert.Equal(new[] { "a.txt", "big.bin" }, LocalList());
+
+            // A file that cannot be installed stays out of the list and comes with the next update.
+            File.WriteAllText(Path.Combine(server, "sub", "c.txt"), "again");
+            Directory.Delete(Path.Combine(client, "sub"));
+            File.WriteAllText(Path.Combine(client, "sub"), "");
+            Update();
+            Assert.Equal(new[] { "a.txt", "big.bin" }, LocalList());
+            File.Delete(Path.Combine(client, "sub"));
+            Assert.Contains(@"downloaded: sub\c.txt", Update());
+            Assert.Equal("again", File.ReadAllText(Path.Combine(client, "sub", "c.txt")));
+        }
+
+        [Fact]
+        public void ASecondUpdateInOneSessionGetsWhatIsNew()
+        {
+            // The client in a domain of its own, based in the installation as the example is.
+            var domain = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = client });
+            string folder = Environment.CurrentDirectory;
+            try
+            {
+                Environment.CurrentDirectory = client;
+                var session = (Session)domain.CreateInstanceFromAndUnwrap(typeof(Session).Assembly.Location, typeof(Session).FullName);
+                Assert.True(session.UpdateTwice(updateServer.Port, server));
+                Assert.Equal("new", File.ReadAllText(Path.Combine(client, "new.txt")));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = folder;
+                AppDomain.Unload(domain);
+            }
+        }
+
+        public class Session : MarshalByRefObject
+        {
+            /// <summary>
+            /// Updates, puts a new file on the server, and updates again over the same connection.
+            /// </summary>
+            public bool UpdateTwice(int port, string server)
+            {
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                var done = new AutoResetEvent(false);
+                var client = new UpdateClient();
+                client.Connection += connected => client.GetServerUpdateFilePackage();
+                client.GetUpdateFilePackage += package => client.DoRequestUpdate(package);
+                client.SetupComplete += () => done.Set();
+                client.Connect("127.0.0.1", port);
+                bool first = done.WaitOne(20000);
+                File.WriteAllText(Path.Combine(server, "new.txt"), "new");
+                client.GetServerUpdateFilePackage();
+                bool second = done.WaitOne(20000);
+                client.DisConnect();
+                return first && second;
+            }
         }
     }
 }

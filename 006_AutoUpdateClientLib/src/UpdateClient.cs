@@ -72,6 +72,10 @@ namespace AutoUpdateClientLib
         private UpdateFile currentUpdateFile;
         private List<FilePart> filePartList;
         /// <summary>
+        /// 安装时复制失败的临时文件
+        /// </summary>
+        private List<string> copyFailedFiles = new List<string>();
+        /// <summary>
         /// 从服务器接收到数据事件
         /// </summary>
         public event ClientMessageHandler ClientMessage;
@@ -346,6 +350,7 @@ namespace AutoUpdateClientLib
                                             BufferFormatV2 nextSendMd5value = new BufferFormatV2((int)SocketPackage.DownFileEndPos);
                                             nextSendMd5value.AddItem(currentRequestDownLoadFile.DownKey);
                                             client.Send(nextSendMd5value.Finish());
+                                            this.currentFileStream.Close();
 
                                             OnClientMessage("数据验证出错");
                                             OnUpdateComplete();
@@ -405,7 +410,9 @@ namespace AutoUpdateClientLib
                                         continue;
                                     if (!readBytes.ReadString(out msg))
                                         continue;
-                                    OnClientMessage("数据验证出错");
+                                    if (this.currentFileStream != null)
+                                        this.currentFileStream.Close();
+                                    OnClientMessage(msg);
                                     OnUpdateComplete();
                                     break;
                                 default:
@@ -418,6 +425,7 @@ namespace AutoUpdateClientLib
             catch (Exception exp)
             {
                 Console.WriteLine(exp.Message);
+                OnClientMessage(exp.Message);
             }
 
         }
@@ -516,6 +524,8 @@ namespace AutoUpdateClientLib
         public void DoRequestUpdate(UpdateFilePackage ufp)
         {
             CompareUpdateFilePackage(ufp, clientUpdateFilePackage);
+            // Each request goes through its own list from the first file.
+            getUpdateFileIndex = 0;
             if (needDownLoadFile.Count > 0)
             {
                 OnRequestUpdate(ufp, needDownLoadFile);
@@ -714,7 +724,7 @@ namespace AutoUpdateClientLib
         /// </summary>
         public void Setup()
         {
-            new Action(() =>
+            IAsyncResult killing = new Action(() =>
             {
                 do
                 {
@@ -728,29 +738,51 @@ namespace AutoUpdateClientLib
                 } while (Process.GetProcessesByName("MMtools").Length > 0);
             }).BeginInvoke(null, null);
             OnSetupFile(this.needDownLoadFile, this.needDeleteFile);
-            bool isUpdateComplete = false, isDeleteComplete = false;
+            bool isUpdateComplete = false, isDeleteComplete = false, isSetupComplete = false;
+            object setupLock = new object();
             new Action(() =>
             {
+                // Files are replaced once the program no longer runs and holds them.
+                killing.AsyncWaitHandle.WaitOne();
                 CopyFile();
                 isUpdateComplete = true;
             }).BeginInvoke(new AsyncCallback((iar) =>
             {
-                if (isUpdateComplete && isDeleteComplete)
+                // Both callbacks can see both flags set; the lock lets only one finish the setup.
+                lock (setupLock)
                 {
-                    Directory.Delete(Public.GetTempUpdateFilePath, true);
-                    OnSetupComplete();
+                    if (isUpdateComplete && isDeleteComplete && !isSetupComplete)
+                    {
+                        isSetupComplete = true;
+                        // A file that could not be installed leaves the list, so the next check
+                        // downloads it again.
+                        clientUpdateFilePackage.UpdateFileList.RemoveAll(f => copyFailedFiles.Contains(Path.Combine(Public.GetTempUpdateFilePath, f.FileFullname.Replace('\\', Path.DirectorySeparatorChar))));
+                        clientUpdateFilePackage.SaveAsXML();
+                        Directory.Delete(Public.GetTempUpdateFilePath, true);
+                        OnSetupComplete();
+                    }
                 }
             }), null);
             new Action(() =>
             {
+                killing.AsyncWaitHandle.WaitOne();
                 DeleteFile();
                 isDeleteComplete = true;
             }).BeginInvoke(new AsyncCallback((iar) =>
             {
-                if (isUpdateComplete && isDeleteComplete)
+                // Both callbacks can see both flags set; the lock lets only one finish the setup.
+                lock (setupLock)
                 {
-                    Directory.Delete(Public.GetTempUpdateFilePath, true);
-                    OnSetupComplete();
+                    if (isUpdateComplete && isDeleteComplete && !isSetupComplete)
+                    {
+                        isSetupComplete = true;
+                        // A file that could not be installed leaves the list, so the next check
+                        // downloads it again.
+                        clientUpdateFilePackage.UpdateFileList.RemoveAll(f => copyFailedFiles.Contains(Path.Combine(Public.GetTempUpdateFilePath, f.FileFullname.Replace('\\', Path.DirectorySeparatorChar))));
+                        clientUpdateFilePackage.SaveAsXML();
+                        Directory.Delete(Public.GetTempUpdateFilePath, true);
+                        OnSetupComplete();
+                    }
                 }
             }), null);
 
@@ -758,6 +790,7 @@ namespace AutoUpdateClientLib
         private void CopyFile()
         {
             List<string> tempFiles = Tools.GetFilePathList(Public.GetTempUpdateFilePath);
+            copyFailedFiles.Clear();
             foreach (string filePath in tempFiles)
             {
                 try
@@ -772,8 +805,10 @@ namespace AutoUpdateClientLib
                     OnSetuping(filePath);
                     File.Copy(filePath, oldpath, true);
                 }
-                catch
+                catch (Exception exp)
                 {
+                    copyFailedFiles.Add(filePath);
+                    OnClientMessage(exp.Message);
                 }
             }
         }
