@@ -110,6 +110,22 @@ namespace Tests
                 Assert.False(asked);
             });
             Assert.Equal(1, Read(file).Sences.Count);
+
+            // A scene with no picture and a clip with no file are saved and opened again.
+            program.Run(() =>
+            {
+                Global.Project.Sences[0].Materials[0].Audios.Add(new EAudio());
+                Global.Project.Sences.Add(new ESence { Width = 48, Height = 64 });
+                Global.Project.CurrentSence = Global.Project.Sences[1];
+                ClickFileMenu("menuSave");
+                var saved = Global.Project;
+                Ui.AnswerFileDialog(file);
+                var stopWaiting = Ui.AnswerNextDialog(f => f.Close(), "MessageBoxForm");
+                ClickFileMenu("menuOpen");
+                stopWaiting();
+                Assert.NotSame(saved, Global.Project);
+                Assert.Equal("scenes 2, rows 0, pictures 0, audios 2", Shown());
+            });
         }
 
         [Fact]

@@ -98,12 +98,12 @@ namespace GlobalPublic
         }
 
         /// <summary>
-        /// Copies from the project folder into the workspace only when the workspace copy is
-        /// missing, then registers it so later adds with the same content reuse it.
+        /// Copies from the project folder into the workspace only when a file is assigned and the
+        /// workspace copy is missing, then registers it so later adds with the same content reuse it.
         /// </summary>
         public void ProjectMovetoTemp()
         {
-            if (!File.Exists(AudioPath))
+            if (!string.IsNullOrEmpty(audioName) && !File.Exists(AudioPath))
             {
                 File.Copy(AudioProjectPath, AudioPath);
                 audioManage.AudioInfos.Add(new EFileInfo() { FilePath = AudioPath });
@@ -111,11 +111,11 @@ namespace GlobalPublic
         }
         /// <summary>
         /// Existing files in the project folder are never overwritten, since equal names mean equal
-        /// content.
+        /// content; a clip with no file has nothing to copy.
         /// </summary>
         public void TempMovetoProject()
         {
-            if (!File.Exists(AudioProjectPath))
+            if (!string.IsNullOrEmpty(audioName) && !File.Exists(AudioProjectPath))
             {
                 File.Copy(AudioPath, AudioProjectPath);
             }

@@ -227,8 +227,11 @@ namespace GlobalPublic
                 item.Material = owner;
                 // A new keyframe starts at the image's natural size; this requires the material to
                 // have a readable image.
-                item.Width = item.Material.Image.Width;
-                item.Height = item.Material.Image.Height;
+                using (Image image = item.Material.Image)
+                {
+                    item.Width = image.Width;
+                    item.Height = image.Height;
+                }
                 int i = base.Add(item);
                 Global.OnProjectChanged();
                 return i;

@@ -145,9 +145,12 @@ namespace GlobalPublic
                 {
                     g.SmoothingMode = SmoothingMode.AntiAlias;
                     g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                    if(Image != null)
+                    using (Image image = Image)
                     {
-                        g.DrawImage(Image, Bounds);
+                        if (image != null)
+                        {
+                            g.DrawImage(image, Bounds);
+                        }
                     }
                     foreach(EMaterial material in Materials)
                     {
@@ -157,13 +160,16 @@ namespace GlobalPublic
                         {
                             // With a tween the first drawn position is the tween's start frame,
                             // not the keyframe's own bounds.
-                            if (material.KeyFrames[0].TweenAnimation == null)
+                            using (Image image = material.Image)
                             {
-                                g.DrawImage(material.Image, material.KeyFrames[0].Bounds);
-                            }
-                            else
-                            {
-                                g.DrawImage(material.Image, material.KeyFrames[0].TweenAnimation.StartTweenFrame.Bounds);
+                                if (material.KeyFrames[0].TweenAnimation == null)
+                                {
+                                    g.DrawImage(image, material.KeyFrames[0].Bounds);
+                                }
+                                else
+                                {
+                                    g.DrawImage(image, material.KeyFrames[0].TweenAnimation.StartTweenFrame.Bounds);
+                                }
                             }
                         }
                     }
@@ -207,11 +213,12 @@ namespace GlobalPublic
         }
 
         /// <summary>
-        /// Copy only when the workspace copy is missing, then register it for content-based reuse.
+        /// Copy only when a background image is assigned and the workspace copy is missing, then
+        /// register it for content-based reuse.
         /// </summary>
         public void ProjectMovetoTemp()
         {
-            if (!File.Exists(ImagePath))
+            if (!string.IsNullOrEmpty(imageName) && !File.Exists(ImagePath))
             {
                 File.Copy(ImageProjectPath, ImagePath);
                 senceManage.ImageInfos.Add(new EFileInfo() { FilePath = ImagePath });
@@ -219,7 +226,7 @@ namespace GlobalPublic
         }
         public void TempMovetoProject()
         {
-            if (!File.Exists(ImageProjectPath))
+            if (!string.IsNullOrEmpty(imageName) && !File.Exists(ImageProjectPath))
             {
                 File.Copy(ImagePath, ImageProjectPath);
             }
@@ -262,6 +269,7 @@ namespace GlobalPublic
             /// </summary>
             public override void Insert(int index, EMaterial value)
             {
+                value.Sence = owner;
                 base.Insert(index, value);
                 for (int i = 0; i < base.Count; i++)
                 {
