@@ -142,9 +142,8 @@ namespace MMCanvasV2Module
             }
             set
             {
-                // Writes only the local field, so on a frame backed by a stored frame the getter
-                // keeps returning the stored time point.
-                timePoint = value;
+                if (eTweenFrame == null) { timePoint = value; }
+                else { eTweenFrame.TimePoint = value; }
             }
         }
         /// <summary>

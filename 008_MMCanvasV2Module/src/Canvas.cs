@@ -318,7 +318,8 @@ namespace MMCanvasV2Module
             public override void Insert(int index, EditablePicture value)
             {
                 // The same index is used in both lists, so they only stay aligned if the canvas's
-                // control list holds nothing but these pictures.
+                // control list holds nothing but these pictures. As in Add, the owner is set first.
+                value.Owner = this.owner;
                 owner.DUIControls.Insert(index, value);
                 base.Insert(index, value);
             }

@@ -61,6 +61,9 @@ namespace MMCanvasV2Module
                 this.HeightUnlimit = cMaterialFrame.Height;
                 Opacity = cMaterialFrame.Opacity;
                 Visible = cMaterialFrame.Visible;
+                // The frame's own bounds are not an edit, so releasing a plain click on them
+                // records nothing.
+                lastBounds = Bounds;
             }
         }
         /// <summary>
