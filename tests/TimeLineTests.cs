@@ -167,6 +167,12 @@ namespace Tests
                 Assert.Single(material.KeyFrames);
                 Assert.Single(row.TLKeyFrames);
                 Assert.Equal("KeyFrameDeleted", events.Last());
+
+                // One inserted before the first key frame comes first.
+                Ui.Drag(editor, row.TLKeyFrames[0], new Point(4, 10), new Point(4 + 4 * 9, 10));
+                Ui.Click(editor, track, new Point(1 * 9 + 4, 10), MouseButtons.Right);
+                Ui.ChooseFromMenu(typeof(FrameEditorItem), "插入关键帧");
+                Assert.Equal(new[] { 40, 160 }, material.KeyFrames.Select(k => k.StartTime));
             });
         }
 

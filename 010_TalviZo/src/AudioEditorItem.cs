@@ -93,7 +93,7 @@ namespace TalviZo {
 
         public override void OnPaintLast(PaintEventArgs e) {
             base.OnPaintLast(e);
-            using (Pen pen = new Pen(new SolidBrush(SystemColors.Control), 1f)) {
+            using (Pen pen = new Pen(SystemColors.Control, 1f)) {
                 e.Graphics.DrawRectangle(pen, new Rectangle(0, 0, Width, Height));
             }
         }

@@ -95,18 +95,18 @@ namespace TalviZo
         public override void OnPaintBackground(PaintEventArgs e)
         {
             // Paints a translucent red head 20 pixels high, then a two-pixel vertical line below
-            // it from the head to the bottom of the clip area.
-            e.Graphics.FillRectangle(new
-                SolidBrush(Color.FromArgb(50, Color.Red)),
+            // it, in the cursor's middle, from the head to the cursor's bottom.
+            using (var brush = new SolidBrush(Color.FromArgb(50, Color.Red)))
+                e.Graphics.FillRectangle(brush,
                 new Rectangle(e.ClipRectangle.X,
                     e.ClipRectangle.Y,
                     e.ClipRectangle.Width - 1, 20));
             e.Graphics.DrawRectangle(Pens.Red, new Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y,
                      e.ClipRectangle.Width - 1, 20));
-            e.Graphics.DrawLine(Pens.Red, new Point((e.ClipRectangle.X + e.ClipRectangle.Width) / 2, e.ClipRectangle.Y + 20),
-                new Point((e.ClipRectangle.X + e.ClipRectangle.Width) / 2, e.ClipRectangle.Height));
-            e.Graphics.DrawLine(Pens.Red, new Point((e.ClipRectangle.X + e.ClipRectangle.Width) / 2 - 1, e.ClipRectangle.Y + 20),
-               new Point((e.ClipRectangle.X + e.ClipRectangle.Width) / 2 - 1, e.ClipRectangle.Height));
+            e.Graphics.DrawLine(Pens.Red, new Point(Width / 2, e.ClipRectangle.Y + 20),
+                new Point(Width / 2, Height));
+            e.Graphics.DrawLine(Pens.Red, new Point(Width / 2 - 1, e.ClipRectangle.Y + 20),
+               new Point(Width / 2 - 1, Height));
         }
     }
 }

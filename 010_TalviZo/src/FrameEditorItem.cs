@@ -69,11 +69,15 @@ namespace TalviZo
                     // The closest key frame that ends at or before the new start, taking list
                     // order as time order.
                     var lastKeyFrame = editorItem.TLMaterial.eMaterial.KeyFrames.OfType<EKeyFrame>().LastOrDefault(k => k.EndTime <= eKeyFrame.StartTime);
-                    // With no earlier key frame, the new one is appended with its default
+                    // With no earlier key frame, the new one is added with its default
                     // position, size and opacity.
                     if (lastKeyFrame == null)
                     {
                         editorItem.TLMaterial.eMaterial.KeyFrames.Add(eKeyFrame);
+                        // Every other key frame is later, so it moves to the front to keep list
+                        // order as time order.
+                        editorItem.TLMaterial.eMaterial.KeyFrames.Remove(eKeyFrame);
+                        editorItem.TLMaterial.eMaterial.KeyFrames.Insert(0, eKeyFrame);
                     }
                     else
                     {
@@ -175,7 +179,7 @@ namespace TalviZo
                 }
 
                 #region
-                using (Pen p = new Pen(new SolidBrush(SystemColors.Control), 1.0f))
+                using (Pen p = new Pen(SystemColors.Control, 1.0f))
                 {
                     e.Graphics.DrawRectangle(p, rectangleList[i]);
                 }
@@ -187,7 +191,7 @@ namespace TalviZo
         {
             base.OnPaintLast(e);
             #region
-            using (Pen p = new Pen(new SolidBrush(SystemColors.Control), 1.0f))
+            using (Pen p = new Pen(SystemColors.Control, 1.0f))
             {
                 // The outline is drawn in the last paint pass, so child key frames cannot cover
                 // it.

@@ -180,7 +180,7 @@ namespace TalviZo {
             base.OnPaint(e);
 
             //画外边框
-            using (Pen pen = new Pen(new SolidBrush(Color.Black), 1f)) {
+            using (Pen pen = new Pen(Color.Black, 1f)) {
                 e.Graphics.DrawRectangle(pen, new Rectangle(0, 0, this.Width - 1, this.Height - 1));
             }
         }
@@ -209,7 +209,7 @@ namespace TalviZo {
                 contextMenuStrip.Tag = this;
                 contextMenuStrip.Show(this.PointToScreen(e.Location));
             }
-            TLMaterial.SetSelected();
+            SetSelected();
             base.OnMouseUp(e);
         }
 

@@ -30,8 +30,9 @@ namespace TalviZo
         private TLSence tLSence;
 
         /// <summary>
-        /// System.Timers.Timer raises Elapsed on a thread-pool thread, not the UI thread, so the
-        /// playback handler moves the cursor off the UI thread.
+        /// System.Timers.Timer raises Elapsed on a thread-pool thread unless given a
+        /// SynchronizingObject; the editor is that object, so playback moves the cursor on the UI
+        /// thread.
         /// </summary>
         private System.Timers.Timer timer = new System.Timers.Timer();
 
@@ -270,6 +271,7 @@ namespace TalviZo
 
             #region
 
+            timer.SynchronizingObject = this;
             timer.Elapsed += (s, e1) => 
             {
                 // Defaults to 1 so that, with no items, the check below keeps the playhead on
