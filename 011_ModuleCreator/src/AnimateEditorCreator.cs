@@ -119,9 +119,13 @@ namespace ModuleCreator
 
                 // Ensures the list is never empty, so callers can take the first item or aggregate
                 // over it without a guard.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                	instances.Add(new  DefaultAnimateEditorPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new  DefaultAnimateEditorPlugin());
+                    }
                 }
 
                 return instances;

@@ -147,9 +147,13 @@ namespace ModuleCreator
 
                 // An empty scan leaves exactly one default entry, so callers always get at least
                 // one item.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultCanvasPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultCanvasPlugin());
+                    }
                 }
 
                 return instances;

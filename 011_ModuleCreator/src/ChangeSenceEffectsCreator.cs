@@ -64,7 +64,11 @@ namespace ModuleCreator
                         }
                     }
                 }
-                return instances;
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
+                {
+                    return instances;
+                }
             }
         }
 

@@ -54,10 +54,9 @@ namespace ModuleCreator
                                             PropertyInfo pi = type.GetProperty("Instance");
 
                                             #region 获取首次加载的插件实例
-                                            // Reads the static Instance property. A type without
-                                            // that property throws here, and the rest of its file
-                                            // is skipped.
-                                            IDockContentPlugin ICanvasPlugin = pi.GetValue(null, null) as IDockContentPlugin;
+                                            // Reads the static Instance property; a type without
+                                            // it, such as an abstract base, gives none.
+                                            IDockContentPlugin ICanvasPlugin = pi == null ? null : pi.GetValue(null, null) as IDockContentPlugin;
 
                                             if (ICanvasPlugin != null)
                                             {
@@ -80,9 +79,13 @@ namespace ModuleCreator
 
                 // When nothing is found, a single default panel is added. Showing that panel only
                 // warns the user.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultDockContentPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultDockContentPlugin());
+                    }
                 }
 
                 return instances;

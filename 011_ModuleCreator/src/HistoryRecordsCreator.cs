@@ -135,9 +135,13 @@ namespace ModuleCreator
                 }
                 // Guarantees at least one entry, so callers may take the first item without
                 // checking for an empty list.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultHistoryRecordsPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultHistoryRecordsPlugin());
+                    }
                 }
 
                 return instances;

@@ -131,9 +131,13 @@ namespace ModuleCreator
                     }
                 }
                 // Ensures a single default entry when the scan found nothing.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultMaterialPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultMaterialPlugin());
+                    }
                 }
 
                 return instances;

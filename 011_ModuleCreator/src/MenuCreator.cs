@@ -121,9 +121,13 @@ namespace ModuleCreator
                 }
                 // Guarantees at least one entry, so callers never see an empty list. A lone
                 // fallback entry means no add-in was found.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultMenuPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultMenuPlugin());
+                    }
                 }
                 return instances;
             }

@@ -106,9 +106,13 @@ namespace ModuleCreator
                     }
                 }
                 // Ensures the list always has at least one handler to call.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultModuleSaveLoad());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultModuleSaveLoad());
+                    }
                 }
                 return instances;
             }

@@ -138,9 +138,13 @@ namespace ModuleCreator
 
                 // When nothing is found, one default is added. Every lifecycle call on it shows a
                 // message box.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultNotice());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultNotice());
+                    }
                 }
 
                 return instances;

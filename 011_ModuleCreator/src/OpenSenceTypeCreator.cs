@@ -116,9 +116,13 @@ namespace ModuleCreator
 
                 // Keeps the list non-empty. Aggregate without a seed throws on an empty sequence,
                 // and the properties below depend on this.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                	instances.Add(new  DefaultOpenSenceType());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new  DefaultOpenSenceType());
+                    }
                 }
 
                 return instances;

@@ -115,9 +115,13 @@ namespace ModuleCreator
                 }
 
                 // Ensures the list is never empty, so callers always get at least the stub.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                	instances.Add(new  DefaultPSDGeneratePlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new  DefaultPSDGeneratePlugin());
+                    }
                 }
 
                 return instances;

@@ -108,9 +108,13 @@ namespace ModuleCreator
                     }
                 }
                 // Keeps the list non-empty by adding the built-in converter.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultProjectConvertPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultProjectConvertPlugin());
+                    }
                 }
                 return instances;
             }

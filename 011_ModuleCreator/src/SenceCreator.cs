@@ -131,9 +131,13 @@ namespace ModuleCreator
                     }
                 }
 
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultSencePlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultSencePlugin());
+                    }
                 }
                 return instances;
             }

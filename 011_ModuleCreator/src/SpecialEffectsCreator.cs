@@ -77,10 +77,14 @@ namespace ModuleCreator
 
                 // With no add-ins loaded, the list gets a single do-nothing default so callers
                 // always find at least one entry.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultSpecialEffectsPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultSpecialEffectsPlugin());
 
+                    }
                 }
                 return instances;
             }

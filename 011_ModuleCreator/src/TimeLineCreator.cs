@@ -129,9 +129,13 @@ namespace ModuleCreator
                     }
                 }
 
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultTimeLinePlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultTimeLinePlugin());
+                    }
                 }
                 return instances;
             }

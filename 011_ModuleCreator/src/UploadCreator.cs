@@ -144,10 +144,14 @@ namespace ModuleCreator
 
                 // An empty result becomes a list holding just the default, so the list is never
                 // empty once built.
-                if (instances.Count == 0)
+                // Under the lock, so a reader waits for a list still being filled.
+                lock (syncRoot)
                 {
-                    instances.Add(new DefaultUploadPlugin());
+                    if (instances.Count == 0)
+                    {
+                        instances.Add(new DefaultUploadPlugin());
 
+                    }
                 }
                 return instances;
             }
