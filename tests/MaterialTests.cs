@@ -72,7 +72,13 @@ namespace Tests
             string green = TestEnvironment.Picture("green.png", 30, 20, Color.Green);
             program.Run(() =>
             {
-                Import(green, green);
+                Import(green, green, green);
+                // A clicked thumbnail is the selected one that is deleted.
+                var kept = Pictures.Pictures.Skip(1).ToList();
+                Ui.Click(display, Pictures.Pictures[0]);
+                display.DeleteSelectPicture();
+                Assert.Equal(kept, Pictures.Pictures);
+                Assert.Equal(2, MaterialLoader.LoadFromXML().Materials.Count);
                 var files = MaterialLoader.LoadFromXML().Materials.Select(r => r.ImagePath).ToList();
                 Ui.Click(display, ToolBar.Items[1]);
                 Assert.Equal(0, Pictures.Pictures.Count);

@@ -77,6 +77,7 @@ namespace MMMaterialV2Module
                                 this.CreatePicture(fileName);
                             });
                     }
+                    openFile.Dispose();
                 };
             this.toolbar.Items.Add(inputItem);
 
@@ -139,8 +140,7 @@ namespace MMMaterialV2Module
 
         public void DeleteSelectPicture()
         {
-            // PictureDisplay.CanFocus is always false, so this search only finds a picture when
-            // Focused is true by other means.
+            // The selected picture is the focused one, as a click on it focuses it.
             PictureDisplay picture = this.pictureContainer.Pictures.OfType<PictureDisplay>().FirstOrDefault(p => p.Focused);
             if (picture != null)
             {

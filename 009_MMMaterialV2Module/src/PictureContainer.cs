@@ -99,11 +99,10 @@ namespace MMMaterialV2Module
 
                 for (int i = 0; i < this.Count; i++)
                 {
-                    // Columns here come from width / 80: with 3 columns the width is 3×80+4×5 =
-                    // 260, and 260/80 = 3.
-                    int width_w = i % (width / pictureSize.Width);
+                    // lineCount columns a row, as the width above is laid out for.
+                    int width_w = i % lineCount;
 
-                    int height_h = i / (width / pictureSize.Width);
+                    int height_h = i / lineCount;
 
                     // Each cell sits after a 5-pixel gap: column 2 starts at x = 2×80 + 3×5 = 175.
                     this[i].X = width_w * pictureSize.Width + space * (width_w + 1);

@@ -10,13 +10,13 @@ namespace MMMaterialV2Module
         public int ZIndex { get; set; }
 
         /// <summary>
-        /// Thumbnails never take focus, so clicks and key presses do not move focus to them.
+        /// A click focuses the thumbnail, which selects it for DeleteSelectPicture.
         /// </summary>
         public override bool CanFocus
         {
             get
             {
-                return false;
+                return true;
             }
         }
 
@@ -50,11 +50,13 @@ namespace MMMaterialV2Module
             {
                 return imagePath;
             }
-            // Setting the path loads a new Image from that file at once; the path must point to a
-            // readable image.
+            // Setting the path loads a new Image from that file at once, in place of the one it
+            // frees; the path must point to a readable image.
             set
             {
                 imagePath = value;
+                if (this.Image != null)
+                    this.Image.Dispose();
                 this.Image = Common.Tools.CloneImage(imagePath);
             }
         }
@@ -101,9 +103,9 @@ namespace MMMaterialV2Module
             base.OnPaint(e);
             if (this.Image != null)
             {
-                // The whole image is stretched into the clip rectangle, so a partial repaint draws
-                // the full picture shrunk into that area.
-                e.Graphics.DrawImage(this.Image, e.ClipRectangle, new Rectangle(0, 0, this.Image.Width, this.Image.Height), GraphicsUnit.Pixel);
+                // The whole image is stretched over the thumbnail, also when only part of it is
+                // repainted.
+                e.Graphics.DrawImage(this.Image, this.ClientRectangle, new Rectangle(0, 0, this.Image.Width, this.Image.Height), GraphicsUnit.Pixel);
             }
         }
 
