@@ -29,7 +29,7 @@ namespace BelveVo
         public void AddNewColor(Color color)
         {
             // Matches on the stored html code, so the same colour always maps to one entry.
-            UsefulColor usefulColor = usefulColors.FirstOrDefault(u => u.HtmlColors == ColorTranslator.ToHtml(color));
+            UsefulColor usefulColor = GetUsefulColor(color);
             if (usefulColor == null)
             {
                 usefulColor = new UsefulColor() { HtmlColors = ColorTranslator.ToHtml(color) };

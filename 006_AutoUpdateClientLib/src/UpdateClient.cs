@@ -740,51 +740,38 @@ namespace AutoUpdateClientLib
             OnSetupFile(this.needDownLoadFile, this.needDeleteFile);
             bool isUpdateComplete = false, isDeleteComplete = false, isSetupComplete = false;
             object setupLock = new object();
+            // Copy and delete both end here; the lock lets only one of them finish the setup, even
+            // when both see both flags set.
+            AsyncCallback setupEnd = iar =>
+            {
+                lock (setupLock)
+                {
+                    if (isUpdateComplete && isDeleteComplete && !isSetupComplete)
+                    {
+                        isSetupComplete = true;
+                        string tempPath = Public.GetTempUpdateFilePath;
+                        // A file that could not be installed leaves the list, so the next check
+                        // downloads it again.
+                        clientUpdateFilePackage.UpdateFileList.RemoveAll(f => copyFailedFiles.Contains(Path.Combine(tempPath, f.FileFullname.Replace('\\', Path.DirectorySeparatorChar))));
+                        clientUpdateFilePackage.SaveAsXML();
+                        Directory.Delete(tempPath, true);
+                        OnSetupComplete();
+                    }
+                }
+            };
             new Action(() =>
             {
                 // Files are replaced once the program no longer runs and holds them.
                 killing.AsyncWaitHandle.WaitOne();
                 CopyFile();
                 isUpdateComplete = true;
-            }).BeginInvoke(new AsyncCallback((iar) =>
-            {
-                // Both callbacks can see both flags set; the lock lets only one finish the setup.
-                lock (setupLock)
-                {
-                    if (isUpdateComplete && isDeleteComplete && !isSetupComplete)
-                    {
-                        isSetupComplete = true;
-                        // A file that could not be installed leaves the list, so the next check
-                        // downloads it again.
-                        clientUpdateFilePackage.UpdateFileList.RemoveAll(f => copyFailedFiles.Contains(Path.Combine(Public.GetTempUpdateFilePath, f.FileFullname.Replace('\\', Path.DirectorySeparatorChar))));
-                        clientUpdateFilePackage.SaveAsXML();
-                        Directory.Delete(Public.GetTempUpdateFilePath, true);
-                        OnSetupComplete();
-                    }
-                }
-            }), null);
+            }).BeginInvoke(setupEnd, null);
             new Action(() =>
             {
                 killing.AsyncWaitHandle.WaitOne();
                 DeleteFile();
                 isDeleteComplete = true;
-            }).BeginInvoke(new AsyncCallback((iar) =>
-            {
-                // Both callbacks can see both flags set; the lock lets only one finish the setup.
-                lock (setupLock)
-                {
-                    if (isUpdateComplete && isDeleteComplete && !isSetupComplete)
-                    {
-                        isSetupComplete = true;
-                        // A file that could not be installed leaves the list, so the next check
-                        // downloads it again.
-                        clientUpdateFilePackage.UpdateFileList.RemoveAll(f => copyFailedFiles.Contains(Path.Combine(Public.GetTempUpdateFilePath, f.FileFullname.Replace('\\', Path.DirectorySeparatorChar))));
-                        clientUpdateFilePackage.SaveAsXML();
-                        Directory.Delete(Public.GetTempUpdateFilePath, true);
-                        OnSetupComplete();
-                    }
-                }
-            }), null);
+            }).BeginInvoke(setupEnd, null);
 
         }
         private void CopyFile()

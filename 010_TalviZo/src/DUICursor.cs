@@ -97,10 +97,12 @@ namespace TalviZo
             // Paints a translucent red head 20 pixels high, then a two-pixel vertical line below
             // it, in the cursor's middle, from the head to the cursor's bottom.
             using (var brush = new SolidBrush(Color.FromArgb(50, Color.Red)))
+            {
                 e.Graphics.FillRectangle(brush,
-                new Rectangle(e.ClipRectangle.X,
-                    e.ClipRectangle.Y,
-                    e.ClipRectangle.Width - 1, 20));
+                    new Rectangle(e.ClipRectangle.X,
+                        e.ClipRectangle.Y,
+                        e.ClipRectangle.Width - 1, 20));
+            }
             e.Graphics.DrawRectangle(Pens.Red, new Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y,
                      e.ClipRectangle.Width - 1, 20));
             e.Graphics.DrawLine(Pens.Red, new Point(Width / 2, e.ClipRectangle.Y + 20),
