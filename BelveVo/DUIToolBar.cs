@@ -71,13 +71,13 @@ namespace BelveVo
             this.DUIControls.Add(addSenceBtn);//将场景快捷键添加到画布listcontrol子项里
 
             //新建调色快捷方式
-            DUIToolBarItem PaletteBtn = new DUIToolBarItem();
+            DUIToolBarItem paletteBtn = new DUIToolBarItem();
             // With height 20 this puts the palette button at X 20, the second slot.
-            PaletteBtn.X = Height;//调色快捷方式在工具条上的X坐标等于工具条的高度
-            PaletteBtn.Y = space;//调色快捷方式Y坐标
-            PaletteBtn.Height = Height - space * 2;//调色快捷键高度等于工具条的高度减2倍的间距
-            PaletteBtn.Width = Height - space * 2;//调色快捷键宽度等于工具条的高度减2倍的间距
-            PaletteBtn.Click += (s, e) => 
+            paletteBtn.X = Height;//调色快捷方式在工具条上的X坐标等于工具条的高度
+            paletteBtn.Y = space;//调色快捷方式Y坐标
+            paletteBtn.Height = Height - space * 2;//调色快捷键高度等于工具条的高度减2倍的间距
+            paletteBtn.Width = Height - space * 2;//调色快捷键宽度等于工具条的高度减2倍的间距
+            paletteBtn.Click += (s, e) => 
             {
                 ColorDialog cd = new ColorDialog();//实例化颜色对话框
                 if (cd.ShowDialog() == DialogResult.OK)//如果点击颜色对话框确定按钮
@@ -88,8 +88,8 @@ namespace BelveVo
                     duiTBI.PerformClick();//执行该调色快捷键的点击事件
                 }
             };//调色快捷方式点击事件
-            PaletteBtn.BackgroundImage = palette_Smoll;//添加调色按钮快捷方式背景图片
-            this.DUIControls.Add(PaletteBtn);//将调色快捷键添加到画布listcontrol子项里
+            paletteBtn.BackgroundImage = palette_Smoll;//添加调色按钮快捷方式背景图片
+            this.DUIControls.Add(paletteBtn);//将调色快捷键添加到画布listcontrol子项里
 
            
 
@@ -113,9 +113,7 @@ namespace BelveVo
             });
             if (ofd.ShowDialog() == DialogResult.OK)//点击文件打开框确定按钮触发的事件
             {
-                string[] arr = ofd.FileNames;//获取一个数组
-                var result = arr.ToList();//查询并新建一个结果集
-                result.ForEach(f =>
+                ofd.FileNames.ToList().ForEach(f =>
                 {
                     // Each file goes to a registered opener first; only files none accepts are
                     // treated as plain images.
@@ -132,7 +130,6 @@ namespace BelveVo
         /// </summary>
         private void LoadUsefulPalette()//加载调色数据的方法
         {
-           int insertIndex = 0;//插入位置为0
             for (int i = 0; i < usefulColorSave.UsefulColors.Count; i++)
             {
                 UsefulColor uc = usefulColorSave.UsefulColors[i];
@@ -144,14 +141,13 @@ namespace BelveVo
 
                 if (btn == null)
                 {
-                    // insertIndex stays 0, so position i in the saved list becomes position i in
-                    // Items.
-                    Items.Insert(insertIndex + i, CreatePalette(uc.Color));
+                    // Position i in the saved list becomes position i in Items.
+                    Items.Insert(i, CreatePalette(uc.Color));
                 }
                 else
                 {
                     Items.Remove(btn);
-                    Items.Insert(insertIndex + i, btn);
+                    Items.Insert(i, btn);
                 }
             }
 

@@ -94,23 +94,22 @@ namespace BelveVo
         {
             // Icons per row, at least 1. Example: a client width of 226 with 50px icons and 5px
             // gaps gives (226-5)/55 = 4 per row.
-            int row = ClientRectangle.Width - space >= effectSize.Width + space ? (this.ClientRectangle.Width - space) / (effectSize.Width + space) : 1;
-            int crow = 0;
-            int ccolumn = 0;
+            int columns = ClientRectangle.Width - space >= effectSize.Width + space ? (this.ClientRectangle.Width - space) / (effectSize.Width + space) : 1;
+            int column = 0;
+            int row = 0;
             for (int i = 0; i < DUIControls.Count; i++)
             {
-                // crow counts columns and ccolumn counts rows despite the names; each cell starts
-                // one gap plus one icon further on.
-                DUIControls[i].X = crow * effectSize.Width + space * (crow + 1);
-                DUIControls[i].Y = ccolumn * effectSize.Height + space * (ccolumn + 1);
-                if (crow < row - 1)
+                // Each cell starts one gap plus one icon further on.
+                DUIControls[i].X = column * effectSize.Width + space * (column + 1);
+                DUIControls[i].Y = row * effectSize.Height + space * (row + 1);
+                if (column < columns - 1)
                 {
-                    crow++;
+                    column++;
                 }
                 else
                 {
-                    crow = 0;
-                    ccolumn++;
+                    column = 0;
+                    row++;
                 }
             }
         }

@@ -86,9 +86,9 @@ namespace BelveVo
             /// Keeps the project's scene list and the thumbnail grid in the same order; both are
             /// removed before inserting at toIndex, so toIndex counts positions after removal.
             /// </summary>
-            public void Move(int formIndex, int toIndex)
+            public void Move(int fromIndex, int toIndex)
             {
-                SESence sence = this[formIndex];
+                SESence sence = this[fromIndex];
                 // Requires a loaded eProject; Move never runs before LoadFromEProject has set it.
                 owner.eProject.Sences.Remove(sence.eSence);
                 Remove(sence);
@@ -115,7 +115,7 @@ namespace BelveVo
                 // Fits as many 180-wide cells plus a 5-pixel gap as the width allows, never fewer
                 // than one. With a width of 600: (600 - 5) / 185 = 3 columns.
                 int columns = clientRectangle.Width - space >= SESence.Size.Width + space
-                    ? (owner.SenceContainer.ClientRectangle.Width - space) / (SESence.Size.Width + space)
+                    ? (clientRectangle.Width - space) / (SESence.Size.Width + space)
                     : 1;
                 int column = 0;
                 int row = 0;

@@ -15,7 +15,7 @@ namespace BelveVo
         private bool isMouseEnter;
         internal ESence eSence;
         internal SEChangeSenceEffect changeSenceEffect = new SEChangeSenceEffect();
-        private DUIPictureBox sence = new DUIPictureBox();
+        private DUIPictureBox thumbnail = new DUIPictureBox();
         private OperaPanel operaPanel = new OperaPanel();
 
         public SESence()
@@ -41,13 +41,13 @@ namespace BelveVo
             };
             DUIControls.Add(changeSenceEffect);
 
-            sence.CanFocus = false;
-            sence.CanMouseThrough = true;
-            sence.X = 52;
-            sence.Y = 15;
-            sence.Width = 131;
-            sence.Height = 165;
-            DUIControls.Add(sence);
+            thumbnail.CanFocus = false;
+            thumbnail.CanMouseThrough = true;
+            thumbnail.X = 52;
+            thumbnail.Y = 15;
+            thumbnail.Width = 131;
+            thumbnail.Height = 165;
+            DUIControls.Add(thumbnail);
 
             operaPanel.X = 52;
             operaPanel.Y = 0;
@@ -238,7 +238,7 @@ namespace BelveVo
         {
             if (eSence != null)
             {
-                sence.Image = eSence.Thumbnail;
+                thumbnail.Image = eSence.Thumbnail;
             }
         }
 

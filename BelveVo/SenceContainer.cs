@@ -68,8 +68,7 @@ namespace BelveVo
                 var senceContainer = contextMenuStrip.Tag as SenceContainer;
                 if (FmChangeSenceEffectSelect.Instance.ShowDialog() == DialogResult.OK)    //更换场景切换特效
                 {
-                    var li = senceContainer.SenceEditor.SEProject.SESences.SelectedSESences;
-                    li.ForEach(se =>
+                    senceContainer.SenceEditor.SEProject.SESences.SelectedSESences.ForEach(se =>
                     {
                         se.eSence.EChangeSenceEffect = FmChangeSenceEffectSelect.Instance.SelectEChangeSenceEffect;
                         se.changeSenceEffect.LoadFromEChangeSenceEffect(se.eSence.EChangeSenceEffect);
