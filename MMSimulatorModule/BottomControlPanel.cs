@@ -66,11 +66,11 @@ namespace MMSimulatorModule
         {
             get
             {
-                Size sizeArrow = new Size(16, 16);
+                Size sizeIcon = new Size(16, 16);
                 Size clientSize = this.ClientSize;
                 // The refresh icon is centred at one sixth of the width, giving the order refresh,
                 // back, caption, forward, menu across the bar.
-                return new Rectangle(clientSize.Width / 6 - sizeArrow.Width / 2, (this.ClientSize.Height - sizeArrow.Height) / 2, sizeArrow.Width, sizeArrow.Height);
+                return new Rectangle(clientSize.Width / 6 - sizeIcon.Width / 2, (this.ClientSize.Height - sizeIcon.Height) / 2, sizeIcon.Width, sizeIcon.Height);
             }
         }
 
@@ -81,11 +81,11 @@ namespace MMSimulatorModule
         {
             get
             {
-                Size sizeArrow = new Size(16, 16);
+                Size sizeIcon = new Size(16, 16);
                 Size clientSize = this.ClientSize;
                 // The menu icon is centred at five sixths of the width, mirroring the refresh
                 // icon.
-                return new Rectangle(clientSize.Width / 6 * 5 - sizeArrow.Width / 2, (this.ClientSize.Height - sizeArrow.Height) / 2, sizeArrow.Width, sizeArrow.Height);
+                return new Rectangle(clientSize.Width / 6 * 5 - sizeIcon.Width / 2, (this.ClientSize.Height - sizeIcon.Height) / 2, sizeIcon.Width, sizeIcon.Height);
             }
         }
 

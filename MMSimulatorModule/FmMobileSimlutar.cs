@@ -285,8 +285,8 @@ namespace MMSimulatorModule
                 e.Graphics.DrawImage(imagebottomPadding, new Rectangle(45 + i + shadowWidth, h - 45 + shadowWidth, 1, 45));
             }
             e.Graphics.DrawImage(imagerightbottom, new Rectangle(w - 45 + shadowWidth, h - 45 + shadowWidth, 45, 45));
-            Size sizeImageBottm = new Size(85, 16);
-            e.Graphics.DrawImage(imagebottom, new Rectangle((w - sizeImageBottm.Width) / 2 + shadowWidth, h - 45 + (45 - sizeImageBottm.Height) / 2 + shadowWidth, sizeImageBottm.Width, sizeImageBottm.Height));
+            Size sizeImageBottom = new Size(85, 16);
+            e.Graphics.DrawImage(imagebottom, new Rectangle((w - sizeImageBottom.Width) / 2 + shadowWidth, h - 45 + (45 - sizeImageBottom.Height) / 2 + shadowWidth, sizeImageBottom.Width, sizeImageBottom.Height));
         }
 
         /// <summary>
@@ -381,18 +381,17 @@ namespace MMSimulatorModule
             // The edge shadow start color is reset on each draw, so any value set in
             // ShadowColors[0] is overwritten.
             ShadowColors[0] = Color.FromArgb(60, Color.Black);
-            int Intshadow = this.shadowWidth;
-            int CornerIndex = 0;
+            int cornerAlpha = 0;
             // The corner shadow alpha depends on the shadow width: 180 for 0 to 4 and above 100,
             // 155 for 5 to 15, 140 for 16 to 50, and 135 for 51 to 100.
-            switch (Intshadow)
+            switch (this.shadowWidth)
             {
                 case 0:
                 case 1:
                 case 2:
                 case 3:
                 case 4:
-                    CornerIndex = 180;
+                    cornerAlpha = 180;
                     break;
                 case 5:
                 case 6:
@@ -405,7 +404,7 @@ namespace MMSimulatorModule
                 case 13:
                 case 14:
                 case 15:
-                    CornerIndex = 155;
+                    cornerAlpha = 155;
                     break;
                 case 16:
                 case 17:
@@ -442,7 +441,7 @@ namespace MMSimulatorModule
                 case 48:
                 case 49:
                 case 50:
-                    CornerIndex = 140;
+                    cornerAlpha = 140;
                     break;
                 case 51:
                 case 52:
@@ -494,13 +493,13 @@ namespace MMSimulatorModule
                 case 98:
                 case 99:
                 case 100:
-                    CornerIndex = 135;
+                    cornerAlpha = 135;
                     break;
                 default:
-                    CornerIndex = 180;
+                    cornerAlpha = 180;
                     break;
             }
-            CornerColors[0] = Color.FromArgb(CornerIndex, Color.Black);
+            CornerColors[0] = Color.FromArgb(cornerAlpha, Color.Black);
             // Each corner square covers the shadow width plus the radius; the edge strips fill the
             // space between corners, e.g. with Height 600 and corners of 15 the side strips are
             // 570 high.
@@ -547,21 +546,21 @@ namespace MMSimulatorModule
                         case 3://右上角
                             startPoint = new Point(this.Width - size.Width, 0);
                             surfaceAngle = 270;
-                            centerPoint = new PointF(startPoint.X + (float)oriSize.Width * 0.5f, size.Height - oriSize.Height * 0.5f);
+                            centerPoint = new PointF(startPoint.X + oriSize.Width * 0.5f, size.Height - oriSize.Height * 0.5f);
                             endPoint_1 = new Point(this.Width - shadowWidth, corSize.Height);
                             endPoint_2 = new Point(this.Width - corSize.Width, shadowWidth);
                             break;
                         case 7://左下角
                             startPoint = new Point(0, this.Height - size.Height);
                             surfaceAngle = 90;
-                            centerPoint = new PointF(size.Width - oriSize.Width * 0.5f, startPoint.Y + (float)oriSize.Height * 0.5f);
+                            centerPoint = new PointF(size.Width - oriSize.Width * 0.5f, startPoint.Y + oriSize.Height * 0.5f);
                             endPoint_1 = new Point(shadowWidth, this.Height - corSize.Height);
                             endPoint_2 = new Point(corSize.Width, this.Height - shadowWidth);
                             break;
                         default://右下角
                             startPoint = new Point(this.Width - size.Width, this.Height - size.Height);
                             surfaceAngle = 0;
-                            centerPoint = new PointF(startPoint.X + (float)oriSize.Width * 0.5f, startPoint.Y + (float)oriSize.Height * 0.5f);
+                            centerPoint = new PointF(startPoint.X + oriSize.Width * 0.5f, startPoint.Y + oriSize.Height * 0.5f);
                             endPoint_1 = new Point(this.Width - corSize.Width, this.Height - shadowWidth);
                             endPoint_2 = new Point(this.Width - shadowWidth, this.Height - corSize.Height);
                             break;

@@ -68,7 +68,7 @@ namespace MMSimulatorModule
         /// <summary>
         /// 展示区场景布局
         /// </summary>
-        DUIScrollableControl menuDispaly = new DUIScrollableControl() { Visible = false, Dock = DockStyle.Fill, BackColor = Color.Black };
+        DUIScrollableControl menuDisplay = new DUIScrollableControl() { Visible = false, Dock = DockStyle.Fill, BackColor = Color.Black };
         /// <summary>
         /// 展示区场景之间的间隔
         /// </summary>
@@ -185,8 +185,8 @@ namespace MMSimulatorModule
             // Must be created on the UI thread, since every background load posts its repaints to
             // the context captured here.
             synchronizationContext = SynchronizationContext.Current;
-            menuDispaly.VerticalScroll.Thickness = 5;
-            DUIControls.Add(menuDispaly);
+            menuDisplay.VerticalScroll.Thickness = 5;
+            DUIControls.Add(menuDisplay);
             frames = new PPCFrameCollection(this);
             audios = new PPCAudioCollection(this);
 
@@ -233,8 +233,8 @@ namespace MMSimulatorModule
                 if (!isLoading)
                 {
                     isLoading = true;
-                    menuDispaly.Visible = true;
-                    menuDispaly.DUIControls.Clear();
+                    menuDisplay.Visible = true;
+                    menuDisplay.DUIControls.Clear();
                     totalLoadCount = Global.Project.Sences.Count;
                     currentLoadCount = 0;
                     // Thumbnails are built on a thread-pool thread; repaints are marshalled back
@@ -257,12 +257,12 @@ namespace MMSimulatorModule
                                 if (menuSence.ClientRectangle.Contains(e.Location))
                                 {
                                     this.Sence = menuSence.Tag as ESence;
-                                    menuDispaly.Visible = false;
+                                    menuDisplay.Visible = false;
                                     bottomControlPanel.Visible = true;
                                     Invalidate();
                                 }
                             });
-                            menuDispaly.DUIControls.Add(menuSence);
+                            menuDisplay.DUIControls.Add(menuSence);
                             currentLoadCount++;
                             synchronizationContext.Post(delegate(object obj)
                             {
@@ -277,7 +277,7 @@ namespace MMSimulatorModule
                         {
                             this.Invalidate();
                         }, null);
-                        menuDispaly.Focus();
+                        menuDisplay.Focus();
                     }), null);
                 }
             };
@@ -291,15 +291,15 @@ namespace MMSimulatorModule
             // Fits as many columns as possible and stretches thumbnails to fill the width: a 170
             // px wide area with 5 px gaps gives 165 / 55 = 3 columns and 165 / 3 - 5 = 50 px
             // squares.
-            if (menuDispaly.ClientSize.Width - space >= senceSize.Width + space)
+            if (menuDisplay.ClientSize.Width - space >= senceSize.Width + space)
             {
-                senceWidth = (menuDispaly.ClientSize.Width - space) / ((menuDispaly.ClientSize.Width - space) / (senceSize.Width + space)) - space;
+                senceWidth = (menuDisplay.ClientSize.Width - space) / ((menuDisplay.ClientSize.Width - space) / (senceSize.Width + space)) - space;
             }
             else
             {
                 // A narrower area than one thumbnail plus gaps gets a single column, at least 1 px
                 // wide.
-                senceWidth = Math.Max(1, menuDispaly.ClientSize.Width - space * 2);
+                senceWidth = Math.Max(1, menuDisplay.ClientSize.Width - space * 2);
             }
             senceSize = new Size(senceWidth, senceWidth);
         }
@@ -327,7 +327,7 @@ namespace MMSimulatorModule
         {
             if (!isLoading)
             {
-                LoadFormESence(sence);
+                LoadFromESence(sence);
             }
         }
 
@@ -355,7 +355,7 @@ namespace MMSimulatorModule
         /// 读取场景
         /// </summary>
         /// <param name="sence"></param>
-        public void LoadFormESence(ESence sence)
+        public void LoadFromESence(ESence sence)
         {
             // Set before the background work starts so OnPaint shows the progress bar and Play
             // calls made meanwhile are ignored.
@@ -369,9 +369,9 @@ namespace MMSimulatorModule
                 FPS = sence.FPS;
                 // 读取场景
                 JSonEntity.JSonSence ss = JSonEntity.JSonSence.LoadFromESence(sence);
-                // Keyframe times are stored in units of 40 ms; every comparison below multiplies
-                // by this to get milliseconds.
-                int multiple = 40;
+                // Keyframe times are stored in units of TimeUnit ms; every comparison below
+                // multiplies by this to get milliseconds.
+                int multiple = JSonEntity.JSonSence.TimeUnit;
                 Frames.Clear();
                 Audios.Clear();
                 synchronizationContext.Post(new SendOrPostCallback((obj) =>
@@ -398,8 +398,8 @@ namespace MMSimulatorModule
                     return;
                 }
                 // 求得最长动画帧数，决定当前场景总帧数
-                float maxFrame = ss.MFrame.OfType<JSonEntity.JSonFrame>().Max(m => m.Animate.Count == 0 ? 0 :
-                    m.Animate.OfType<JSonEntity.JSonAnimate>().Max(a => a.Stime * multiple));
+                float maxFrame = ss.MFrame.Max(m => m.Animate.Count == 0 ? 0 :
+                    m.Animate.Max(a => a.Stime * multiple));
                 double oneFrameLength = 1000 / FPS;
                 double currentLength = 0;
                 // Rounds the longest animation up to whole frames: 1000 ms at 40 ms per frame
@@ -420,16 +420,16 @@ namespace MMSimulatorModule
                     frame.BackgroundImage = backImage;
                     Frames.Add(frame);
                 }
-                ss.MFrame.OfType<JSonEntity.JSonFrame>().ToList().ForEach(m =>
+                ss.MFrame.ForEach(m =>
                 {
                     // 载入音频序列
-                    m.Audios.OfType<JSonEntity.JSonAudio>().ToList().ForEach(a =>
+                    m.Audios.ForEach(a =>
                     {
                         Audios.Add(new PPCAudio() { AudioPath = a.AudioPath, StartTime = (int)a.Stime, ZIndex = a.Id });
                     });
                     currentLength = 0;
                     Image imageFile = Tools.CloneImage(m.Pic);
-                    List<JSonEntity.JSonAnimate> animates = m.Animate.OfType<JSonEntity.JSonAnimate>().OrderBy(s => s.Id).ToList();
+                    List<JSonEntity.JSonAnimate> animates = m.Animate.OrderBy(s => s.Id).ToList();
                     for (int i = 0; i < totalFrameCount; i++)
                     {
                         currentLength = i * oneFrameLength;
@@ -508,17 +508,12 @@ namespace MMSimulatorModule
                             }
                             // Fraction of the way from left to right keyframe: left at 0 ms, right
                             // at 400 ms and frame time 100 ms give 0.25.
-                            double parement = (currentLength - left.Stime * multiple) / (right.Stime * multiple - left.Stime * multiple);
-                            double angle_x = left.X + parement * (right.X - left.X);
-                            double angle_y = left.Y + parement * (right.Y - left.Y);
-                            double angle_w = left.W + parement * (right.W - left.W);
-                            double angle_h = left.H + parement * (right.H - left.H);
-                            double angle_o = left.Opacity + parement * (right.Opacity - left.Opacity);
-                            material1.X = (float)angle_x;
-                            material1.Y = (float)angle_y;
-                            material1.Width = (float)angle_w;
-                            material1.Height = (float)angle_h;
-                            material1.Opacity = (float)angle_o;
+                            double fraction = (currentLength - left.Stime * multiple) / (right.Stime * multiple - left.Stime * multiple);
+                            material1.X = (float)(left.X + fraction * (right.X - left.X));
+                            material1.Y = (float)(left.Y + fraction * (right.Y - left.Y));
+                            material1.Width = (float)(left.W + fraction * (right.W - left.W));
+                            material1.Height = (float)(left.H + fraction * (right.H - left.H));
+                            material1.Opacity = (float)(left.Opacity + fraction * (right.Opacity - left.Opacity));
                             material1.Image = imageFile;
                             Frames[i].Materials.Add(material1);
                             currentLoadCount++;
@@ -625,7 +620,7 @@ namespace MMSimulatorModule
             }
             else
             {
-                if (menuDispaly.Visible)
+                if (menuDisplay.Visible)
                 {
                     base.OnPaint(e);
                 }
@@ -655,7 +650,7 @@ namespace MMSimulatorModule
 
         protected override void OnMouseEnter(EventArgs e)
         {
-            if (!menuDispaly.Visible)
+            if (!menuDisplay.Visible)
             {
                 bottomControlPanel.Visible = true;
             }
@@ -678,33 +673,32 @@ namespace MMSimulatorModule
         /// </summary>
         void ResetPosition()
         {
-            int ySpan;
+            int columns;
             // 获取每行的场景数量
             if (ClientRectangle.Width - space >= senceSize.Width + space)
             {
                 // Number of thumbnails per row, computed the same way as the column count in Load.
-                ySpan = (base.ClientRectangle.Width - space) / (senceSize.Width + space);
+                columns = (base.ClientRectangle.Width - space) / (senceSize.Width + space);
             }
             else
             {
-                ySpan = 1;
+                columns = 1;
             }
+            int column = 0;
             int row = 0;
-            int orders = 0;
-            for (int i = 0; i < menuDispaly.DUIControls.Count; i++)
+            for (int i = 0; i < menuDisplay.DUIControls.Count; i++)
             {
-                // row is the column index here and orders the row index; each position includes
-                // one leading gap.
-                menuDispaly.DUIControls[i].X = row * senceSize.Width + space * (row + 1);
-                menuDispaly.DUIControls[i].Y = orders * senceSize.Height + space * (orders + 1);
-                if (row < ySpan - 1)
+                // Each position includes one leading gap.
+                menuDisplay.DUIControls[i].X = column * senceSize.Width + space * (column + 1);
+                menuDisplay.DUIControls[i].Y = row * senceSize.Height + space * (row + 1);
+                if (column < columns - 1)
                 {
-                    row++;
+                    column++;
                 }
                 else
                 {
-                    row = 0;
-                    orders++;
+                    column = 0;
+                    row++;
                 }
             }
         }

@@ -152,7 +152,7 @@ namespace Tests
             Ui.WaitUntil(() => !Field<bool>(screen, "isLoading"));
             program.Run(() =>
             {
-                var menu = Field<DirectUI.Core.DUIScrollableControl>(screen, "menuDispaly");
+                var menu = Field<DirectUI.Core.DUIScrollableControl>(screen, "menuDisplay");
                 Assert.Equal(3, menu.DUIControls.Count);
                 Ui.Click(screen, menu.DUIControls[1]);
             });
