@@ -8,6 +8,6 @@ namespace ModuleInterface
         /// <summary>
         /// Plays the given scenes in list order.
         /// </summary>
-        void SimulateSencePlay(List<ESence> sence);
+        void SimulateSencePlay(List<ESence> sences);
     }
 }

@@ -162,8 +162,8 @@ namespace ModuleCreator
             /// <summary>
             /// 模拟器播放场景
             /// </summary>
-            /// <param name="sence"></param>
-            public void SimulateSencePlay(List<ESence> sence)
+            /// <param name="sences"></param>
+            public void SimulateSencePlay(List<ESence> sences)
             {
                 // Playing with no add-in only tells the user it is missing, whatever list is
                 // passed in.
