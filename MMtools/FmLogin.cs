@@ -21,8 +21,7 @@ namespace MMtools
                 // open it alike.
                 if (args != null && args.Length > 0)
                 {
-                    string p = args[0];
-                    Application.Run(new FmMain(p));
+                    Application.Run(new FmMain(args[0]));
                 }
                 else
                 {
@@ -38,8 +37,7 @@ namespace MMtools
             {
                 if (args != null && args.Length > 0)
                 {
-                    string p = args[0];
-                    Application.Run(new FmMain(p));
+                    Application.Run(new FmMain(args[0]));
                 }
                 else
                 {
