@@ -1,5 +1,5 @@
 // Stand-in for the update server, which cannot be had: a small console server that serves the
-// files of a folder, answering each request the update client (006_AutoUpdateClientLib) sends,
+// files of a folder, answering each request the update client (AutoUpdateClientLib) sends,
 // everything computed from the folder's files at the time of the request.
 //
 //     mono UpdateServer.exe <folder> <port>
