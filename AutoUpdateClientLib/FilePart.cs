@@ -6,8 +6,8 @@ namespace AutoUpdateClientLib
     public class FilePart
     {
         public int Size { get; set; }
-        public long StartPostion { get; set; }
-        public long EndPostion { get; set; }
-        public bool Checkd { get; set; }
+        public long StartPosition { get; set; }
+        public long EndPosition { get; set; }
+        public bool Checked { get; set; }
     }
 }

@@ -38,12 +38,12 @@ namespace AutoUpdateClientLib
         /// <returns></returns>
         public static string GetMD5CheckNum(string filePath)
         {
-            MD5 Md5 = new MD5CryptoServiceProvider();
+            MD5 md5 = new MD5CryptoServiceProvider();
             using (FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 // The hex string is uppercase with no separators, always 32 characters, so
                 // checksums compare as plain strings.
-                byte[] md5Info = Md5.ComputeHash(file);
+                byte[] md5Info = md5.ComputeHash(file);
                 return BitConverter.ToString(md5Info).Replace("-", "");
             }
         }
@@ -55,8 +55,8 @@ namespace AutoUpdateClientLib
         /// <returns></returns>
         public static string GetMD5CheckNum(byte[] bytes)
         {
-            MD5 Md5 = new MD5CryptoServiceProvider();
-            byte[] md5Info = Md5.ComputeHash(bytes);
+            MD5 md5 = new MD5CryptoServiceProvider();
+            byte[] md5Info = md5.ComputeHash(bytes);
             return BitConverter.ToString(md5Info).Replace("-", "");
         }
 

@@ -56,7 +56,7 @@ namespace AutoUpdateClientLib
         /// <summary>
         /// 是否已连接服务器
         /// </summary>
-        private bool isConnent;
+        private bool isConnected;
         /// <summary>
         /// 当前更新的文件
         /// </summary>
@@ -306,9 +306,9 @@ namespace AutoUpdateClientLib
                                             string tempFile = Public.GetTempUpdateFilePath + "\\" + currentRequestDownLoadFile.FullName;
                                             if (!IsInsideFolder(Public.GetTempUpdateFilePath, tempFile))
                                             {
-                                                BufferFormatV2 stopSendMd5value = new BufferFormatV2((int)SocketPackage.DownFileEndPos);
-                                                stopSendMd5value.AddItem(currentRequestDownLoadFile.DownKey);
-                                                client.Send(stopSendMd5value.Finish());
+                                                BufferFormatV2 stopDownload = new BufferFormatV2((int)SocketPackage.DownFileEndPos);
+                                                stopDownload.AddItem(currentRequestDownLoadFile.DownKey);
+                                                client.Send(stopDownload.Finish());
 
                                                 OnClientMessage("数据验证出错");
                                                 OnUpdateComplete();
@@ -321,9 +321,9 @@ namespace AutoUpdateClientLib
                                             if (tempFilePath != "" && !Directory.Exists(tempFilePath))
                                                 Directory.CreateDirectory(tempFilePath);
                                             currentFileStream = new FileStream(tempFile, FileMode.Create, FileAccess.ReadWrite);
-                                            BufferFormatV2 SendMd5value = new BufferFormatV2((int)SocketPackage.DownFileStart);
-                                            SendMd5value.AddItem(currentRequestDownLoadFile.DownKey);
-                                            client.Send(SendMd5value.Finish());
+                                            BufferFormatV2 startDownload = new BufferFormatV2((int)SocketPackage.DownFileStart);
+                                            startDownload.AddItem(currentRequestDownLoadFile.DownKey);
+                                            client.Send(startDownload.Finish());
                                         }
                                         else
                                         {
@@ -334,22 +334,22 @@ namespace AutoUpdateClientLib
                                     break;
                                 case SocketPackage.DownFileStart:
                                     {
-                                        #region MyRegion
+                                        #region 读取下载的文件块
                                         //读取下载进度 
                                         long downKey;
                                         if (!readBytes.ReadInt64(out downKey) || downKey != this.currentRequestDownLoadFile.DownKey)
                                             continue;
                                         long startp;
                                         long endp;
-                                        byte[] partarry;
-                                        if (!readBytes.ReadInt64(out startp) || !readBytes.ReadInt64(out endp) || !readBytes.ReadByteArray(out partarry))
+                                        byte[] partArray;
+                                        if (!readBytes.ReadInt64(out startp) || !readBytes.ReadInt64(out endp) || !readBytes.ReadByteArray(out partArray))
                                             continue;
-                                        FilePart part = this.filePartList.Find(p => p.StartPostion == startp);
+                                        FilePart part = this.filePartList.Find(p => p.StartPosition == startp);
                                         if (part == null)
                                         {
-                                            BufferFormatV2 nextSendMd5value = new BufferFormatV2((int)SocketPackage.DownFileEndPos);
-                                            nextSendMd5value.AddItem(currentRequestDownLoadFile.DownKey);
-                                            client.Send(nextSendMd5value.Finish());
+                                            BufferFormatV2 stopDownload = new BufferFormatV2((int)SocketPackage.DownFileEndPos);
+                                            stopDownload.AddItem(currentRequestDownLoadFile.DownKey);
+                                            client.Send(stopDownload.Finish());
                                             this.currentFileStream.Close();
 
                                             OnClientMessage("数据验证出错");
@@ -358,14 +358,14 @@ namespace AutoUpdateClientLib
                                         }
                                         else
                                         {
-                                            if (part.EndPostion != endp)
+                                            if (part.EndPosition != endp)
                                                 continue;
-                                            if (partarry.Length < part.Size)
+                                            if (partArray.Length < part.Size)
                                                 continue;
-                                            part.Checkd = true;
-                                            this.currentFileStream.Position = part.StartPostion;
-                                            this.currentFileStream.Write(partarry, 0, part.Size);
-                                            OnFileDownloading(this.currentRequestDownLoadFile.FullName, this.currentRequestDownLoadFile.Size, partarry.Length);
+                                            part.Checked = true;
+                                            this.currentFileStream.Position = part.StartPosition;
+                                            this.currentFileStream.Write(partArray, 0, part.Size);
+                                            OnFileDownloading(this.currentRequestDownLoadFile.FullName, this.currentRequestDownLoadFile.Size, partArray.Length);
                                         }
                                         #endregion
                                     }
@@ -390,11 +390,11 @@ namespace AutoUpdateClientLib
                                         byte[] part;
                                         if (!readBytes.ReadInt64(out startP) || !readBytes.ReadByteArray(out part))
                                             continue;
-                                        FilePart filepart = this.filePartList.Find(p => p.StartPostion == startP);
+                                        FilePart filepart = this.filePartList.Find(p => p.StartPosition == startP);
                                         if (part.Length >= filepart.Size)
                                         {
-                                            filepart.Checkd = true;
-                                            this.currentFileStream.Position = filepart.StartPostion;
+                                            filepart.Checked = true;
+                                            this.currentFileStream.Position = filepart.StartPosition;
                                             this.currentFileStream.Write(part, 0, filepart.Size);
                                             OnFileDownloading(this.currentRequestDownLoadFile.FullName, this.currentRequestDownLoadFile.Size, part.Length);
                                         }
@@ -435,8 +435,8 @@ namespace AutoUpdateClientLib
         /// <param name="isConnected"></param>
         private void client_Connection(bool isConnected)
         {
-            this.isConnent = isConnected;
-            if (isConnent)
+            this.isConnected = isConnected;
+            if (isConnected)
                 client.StartRead();
             OnConnection(isConnected);
         }
@@ -446,7 +446,7 @@ namespace AutoUpdateClientLib
         /// <param name="message"></param>
         private void client_MessageInput(string message)
         {
-            if (isConnent)
+            if (isConnected)
                 OnClientMessage(message);
         }
         private static bool IsInsideFolder(string baseFolder, string path)
@@ -475,7 +475,7 @@ namespace AutoUpdateClientLib
         /// </summary>
         private void CheckReLoad()
         {
-            FilePart filepart = this.filePartList.Find(x => x.Checkd == false);
+            FilePart filepart = this.filePartList.Find(x => x.Checked == false);
             if (filepart == null)
             {
                 //数据传送完毕
@@ -511,11 +511,11 @@ namespace AutoUpdateClientLib
             else
             {
                 //继续下载
-                BufferFormatV2 nextgetFileb = new BufferFormatV2((int)SocketPackage.DownFileStartPos);
-                nextgetFileb.AddItem(currentRequestDownLoadFile.DownKey);
-                nextgetFileb.AddItem(filepart.StartPostion);
-                nextgetFileb.AddItem(filepart.Size);
-                this.client.Send(nextgetFileb.Finish());
+                BufferFormatV2 nextGetFile = new BufferFormatV2((int)SocketPackage.DownFileStartPos);
+                nextGetFile.AddItem(currentRequestDownLoadFile.DownKey);
+                nextGetFile.AddItem(filepart.StartPosition);
+                nextGetFile.AddItem(filepart.Size);
+                this.client.Send(nextGetFile.Finish());
             }
         }
         /// <summary>
@@ -559,32 +559,32 @@ namespace AutoUpdateClientLib
         /// </summary>
         public void IsNeedUpdate()
         {
-            BufferFormatV2 maXhiBuilder = new BufferFormatV2((int)SocketPackage.IsNeedUpdate);
-            client.Send(maXhiBuilder.Finish());
+            BufferFormatV2 isNeedUpdate = new BufferFormatV2((int)SocketPackage.IsNeedUpdate);
+            client.Send(isNeedUpdate.Finish());
         }
 
         private void LoadFilePart()
         {
-            long statrPos = 0;
+            long startPos = 0;
             int packLength = this.packageSize - 1;
-            while (statrPos < this.currentRequestDownLoadFile.Size)
+            while (startPos < this.currentRequestDownLoadFile.Size)
             {
-                if (statrPos + packLength < this.currentRequestDownLoadFile.Size)
+                if (startPos + packLength < this.currentRequestDownLoadFile.Size)
                 {
-                    this.filePartList.Add(new FilePart { Size = this.packageSize, StartPostion = statrPos, EndPostion = statrPos + packLength });
+                    this.filePartList.Add(new FilePart { Size = this.packageSize, StartPosition = startPos, EndPosition = startPos + packLength });
                 }
-                else if (statrPos + packLength == this.currentRequestDownLoadFile.Size)
+                else if (startPos + packLength == this.currentRequestDownLoadFile.Size)
                 {
-                    this.filePartList.Add(new FilePart { Size = packLength, StartPostion = statrPos, EndPostion = statrPos + packLength - 1 });
+                    this.filePartList.Add(new FilePart { Size = packLength, StartPosition = startPos, EndPosition = startPos + packLength - 1 });
                     break;
                 }
                 else
                 {
-                    long rSize = this.currentRequestDownLoadFile.Size - statrPos;
-                    this.filePartList.Add(new FilePart { Size = (int)rSize, StartPostion = statrPos, EndPostion = statrPos + rSize - 1 });
+                    long rSize = this.currentRequestDownLoadFile.Size - startPos;
+                    this.filePartList.Add(new FilePart { Size = (int)rSize, StartPosition = startPos, EndPosition = startPos + rSize - 1 });
                     break;
                 }
-                statrPos += (long)this.packageSize;
+                startPos += this.packageSize;
             }
         }
         /// <summary>
@@ -592,7 +592,7 @@ namespace AutoUpdateClientLib
         /// </summary>
         public void Connect()
         {
-            if (isConnent)
+            if (isConnected)
             {
                 OnConnection(true);
             }
@@ -606,7 +606,7 @@ namespace AutoUpdateClientLib
         /// <param name="port"></param>
         public void Connect(string ip, int port)
         {
-            if (!isConnent)
+            if (!isConnected)
                 client.BeginConnect(ip, port);
         }
         /// <summary>
@@ -615,7 +615,7 @@ namespace AutoUpdateClientLib
         public void DisConnect()
         {
             clientUpdateFilePackage.SaveAsXML();
-            if (isConnent)
+            if (isConnected)
                 client.Close();
         }
 
@@ -730,8 +730,8 @@ namespace AutoUpdateClientLib
                 {
                     Thread.Sleep(10);
                     //杀死程序
-                    Process[] PList = Process.GetProcessesByName("MMtools");
-                    foreach (Process p in PList)
+                    Process[] processes = Process.GetProcessesByName("MMtools");
+                    foreach (Process p in processes)
                     {
                         p.Kill();
                     }
@@ -782,15 +782,15 @@ namespace AutoUpdateClientLib
             {
                 try
                 {
-                    string newpath = filePath.Replace(Public.GetTempUpdateFilePath + Path.DirectorySeparatorChar, "");
-                    string oldpath = AppDomain.CurrentDomain.BaseDirectory + "\\" + newpath;
-                    string oldpPath = Path.GetDirectoryName(oldpath);
-                    if (!Directory.Exists(oldpPath))
+                    string relativePath = filePath.Replace(Public.GetTempUpdateFilePath + Path.DirectorySeparatorChar, "");
+                    string installedPath = AppDomain.CurrentDomain.BaseDirectory + "\\" + relativePath;
+                    string installedFolder = Path.GetDirectoryName(installedPath);
+                    if (!Directory.Exists(installedFolder))
                     {
-                        Directory.CreateDirectory(oldpPath);
+                        Directory.CreateDirectory(installedFolder);
                     }
                     OnSetuping(filePath);
-                    File.Copy(filePath, oldpath, true);
+                    File.Copy(filePath, installedPath, true);
                 }
                 catch (Exception exp)
                 {
