@@ -11,9 +11,9 @@ namespace GlobalPublic
     /// </summary>
     public class EAudioManagement 
     {
-        private EAudiolImageInfoCollection audioInfos;
+        private EAudioInfoCollection audioInfos;
 
-        public EAudiolImageInfoCollection AudioInfos
+        public EAudioInfoCollection AudioInfos
         {
             get
             {
@@ -28,13 +28,13 @@ namespace GlobalPublic
 
         public EAudioManagement()
         {
-            audioInfos = new EAudiolImageInfoCollection(this);
+            audioInfos = new EAudioInfoCollection(this);
         }
 
         [Serializable]
-        public class EAudiolImageInfoCollection : ItemCollection<EAudioManagement, EFileInfo>
+        public class EAudioInfoCollection : ItemCollection<EAudioManagement, EFileInfo>
         {
-            public EAudiolImageInfoCollection(EAudioManagement owner)
+            public EAudioInfoCollection(EAudioManagement owner)
                 : base(owner)
             {
             }
@@ -42,19 +42,19 @@ namespace GlobalPublic
             /// Returns the workspace path to use: an existing file with the same hash, or a new
             /// copy under a unique name with the original extension.
             /// </summary>
-            public string Add(string imagePath)
+            public string Add(string audioPath)
             {
                 EFileInfo item = new EFileInfo();
-                item.FilePath = imagePath;
+                item.FilePath = audioPath;
                 // Hashing the source first lets identical content added under different names
                 // share one copy.
                 var info = owner.AudioInfos.OfType<EFileInfo>().FirstOrDefault(s => s.FileMD5 == item.FileMD5);
                 if (info is null)
                 {
-                    string fileExtension = Path.GetExtension(imagePath);
+                    string fileExtension = Path.GetExtension(audioPath);
                     string fileName = Guid.NewGuid().ToString();
                     string newPath = Global.Project.AudioTempDirectory + "\\" + fileName + fileExtension;
-                    File.Copy(imagePath, newPath);
+                    File.Copy(audioPath, newPath);
                     item.FilePath = newPath;
                     Add(item);
                     return item.FilePath;

@@ -169,7 +169,7 @@ namespace GlobalPublic
             public override int Add(EAudio item)
             {
                 // The new clip goes at the end, so its index is the current count; with 3 clips it
-                // gets 2... no, it gets 3.
+                // gets 3.
                 item.ZIndex = owner.Audios.Count;
                 item.Material = owner;
                 int i = base.Add(item);

@@ -46,11 +46,11 @@ namespace GlobalPublic
                 {
                     string extension = Path.GetExtension(imagePath);
                     string tmpFileName = System.Guid.NewGuid().ToString();
-                    string resouceFileName = Global.Project.MaterialTempDirectory + @"\" + tmpFileName + extension;
+                    string resourceFileName = Global.Project.MaterialTempDirectory + @"\" + tmpFileName + extension;
                     // Copy throws if the temp folder is missing or the file is unreadable; nothing
                     // is added to the collection in that case.
-                    File.Copy(imagePath, resouceFileName);
-                    imageInfo.FilePath = resouceFileName;
+                    File.Copy(imagePath, resourceFileName);
+                    imageInfo.FilePath = resourceFileName;
                     this.Add(imageInfo);
                     return imageInfo.FilePath;
                 }

@@ -331,12 +331,12 @@ namespace GlobalPublic
                 {
                     return string.Empty;
                 }
-                string Path = ProjectLocation + "\\" + ProjectName;
-                if (!Directory.Exists(Path))
+                string path = ProjectLocation + "\\" + ProjectName;
+                if (!Directory.Exists(path))
                 {
-                    Directory.CreateDirectory(Path);
+                    Directory.CreateDirectory(path);
                 }
-                return Path;
+                return path;
             }
         }
         /// <summary>

@@ -138,9 +138,8 @@ namespace GlobalPublic
         {
             get
             {
-                Bitmap bt;
                 // Width and Height must both be positive or the bitmap cannot be created.
-                bt = bt = new Bitmap(Width, Height);
+                Bitmap bt = new Bitmap(Width, Height);
                 using(Graphics g=Graphics.FromImage(bt))
                 {
                     g.SmoothingMode = SmoothingMode.AntiAlias;

@@ -46,11 +46,11 @@ namespace GlobalPublic
                 {
                     string extension = Path.GetExtension(imagePath);
                     string tmpFileName = System.Guid.NewGuid().ToString();
-                    string resouceFileName = Global.Project.SenceTempDirectory + @"\" + tmpFileName + extension;
+                    string resourceFileName = Global.Project.SenceTempDirectory + @"\" + tmpFileName + extension;
                     // If the copy throws, the image is not recorded, so the collection only ever
                     // lists files that were copied.
-                    File.Copy(imagePath, resouceFileName);
-                    imageInfo.FilePath = resouceFileName;
+                    File.Copy(imagePath, resourceFileName);
+                    imageInfo.FilePath = resourceFileName;
                     this.Add(imageInfo);
                     return imageInfo.FilePath;
                 }

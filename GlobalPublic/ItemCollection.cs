@@ -143,7 +143,7 @@ namespace GlobalPublic
         /// </summary>
         public void CopyTo(Array array, int index)
         {
-            ((from t in items.Cast<T>() select t).ToArray()).CopyTo(array, index);
+            items.Cast<T>().ToArray().CopyTo(array, index);
         }
         public virtual int Count
         {
