@@ -27,8 +27,7 @@ namespace MMCanvasV2Module
             public override int Add(CTweenFrame item)
             {
                 item.CTweenAnimation = owner;
-                int res = base.Add(item);
-                return res;
+                return base.Add(item);
             }
         }
 
@@ -98,15 +97,15 @@ namespace MMCanvasV2Module
             // The whole list is rebuilt from the stored start frame and stored tween frames, so
             // any in-between frame object held elsewhere is replaced here.
             CTweenFrames.Clear();
-            List<CTweenFrame> lc = new List<CTweenFrame>();
-            lc.Add(startCTweenFrame);
+            List<CTweenFrame> storedFrames = new List<CTweenFrame>();
+            storedFrames.Add(startCTweenFrame);
             foreach (ETweenFrame eTweenFrame in eTweenAnimation.TweenFrames)
             {
                 CTweenFrame cTweenFrame = CTweenFrame.LoadFromETweenFrame(eTweenFrame);
                 cTweenFrame.CTweenAnimation = this;
-                lc.Add(cTweenFrame);
+                storedFrames.Add(cTweenFrame);
             }
-            CTweenFrame f, b, fx, fnf;
+            CTweenFrame stored, before, after, between;
 
             // One entry per frame from the start frame to endIndex inclusive, which is what
             // CMaterialFrame's ZIndex - StartIndex lookup expects.
@@ -114,38 +113,38 @@ namespace MMCanvasV2Module
             {
                 // A stored frame at this index is used as is; if two share an index, the earlier
                 // in the sorted list wins.
-                f = lc.OrderBy(c => c.TimeIndex).FirstOrDefault(c => c.TimeIndex == i);
-                if (f != null)
+                stored = storedFrames.OrderBy(c => c.TimeIndex).FirstOrDefault(c => c.TimeIndex == i);
+                if (stored != null)
                 {
-                    CTweenFrames.Add(f);
+                    CTweenFrames.Add(stored);
                     continue;
                 }
-                b = lc.OrderBy(c => c.TimeIndex).LastOrDefault(c => c.TimeIndex < i);
-                fx = lc.OrderBy(c => c.TimeIndex).FirstOrDefault(c => c.TimeIndex > i);
-                fnf = new CTweenFrame() { CTweenAnimation = this };
+                before = storedFrames.OrderBy(c => c.TimeIndex).LastOrDefault(c => c.TimeIndex < i);
+                after = storedFrames.OrderBy(c => c.TimeIndex).FirstOrDefault(c => c.TimeIndex > i);
+                between = new CTweenFrame() { CTweenAnimation = this };
                 // Past the last stored frame the values are held at that frame's values.
-                if (fx == null)
+                if (after == null)
                 {
-                    fnf.X = b.X;
-                    fnf.Y = b.Y;
-                    fnf.Width = b.Width;
-                    fnf.Height = b.Height;
-                    fnf.Opacity = b.Opacity;
-                    fnf.TimePoint = b.TimePoint;
+                    between.X = before.X;
+                    between.Y = before.Y;
+                    between.Width = before.Width;
+                    between.Height = before.Height;
+                    between.Opacity = before.Opacity;
+                    between.TimePoint = before.TimePoint;
                 }
                 else
                 {
-                    // Linear interpolation between the stored frames before and after; b.X 0 at
-                    // index 0, fx.X 100 at index 10, i 4 gives 0 - (-4/-10)*(-100) = 40, truncated
-                    // toward zero.
-                    fnf.X = (int)(b.X - (float)(b.TimeIndex - i) / (b.TimeIndex - fx.TimeIndex) * (b.X - fx.X));
-                    fnf.Y = (int)(b.Y - (float)(b.TimeIndex - i) / (b.TimeIndex - fx.TimeIndex) * (b.Y - fx.Y));
-                    fnf.Width = (int)(b.Width - (float)(b.TimeIndex - i) / (b.TimeIndex - fx.TimeIndex) * (b.Width - fx.Width));
-                    fnf.Height = (int)(b.Height - (float)(b.TimeIndex - i) / (b.TimeIndex - fx.TimeIndex) * (b.Height - fx.Height));
-                    fnf.Opacity = (int)(b.Opacity - (float)(b.TimeIndex - i) / (b.TimeIndex - fx.TimeIndex) * (b.Opacity - fx.Opacity));
-                    fnf.TimePoint = (int)(b.TimePoint - (float)(b.TimeIndex - i) / (b.TimeIndex - fx.TimeIndex) * (b.TimePoint - fx.TimePoint));
+                    // Linear interpolation between the stored frames before and after; before.X
+                    // 0 at index 0, after.X 100 at index 10, i 4 gives 0 - (-4/-10)*(-100) = 40,
+                    // truncated toward zero.
+                    between.X = (int)(before.X - (float)(before.TimeIndex - i) / (before.TimeIndex - after.TimeIndex) * (before.X - after.X));
+                    between.Y = (int)(before.Y - (float)(before.TimeIndex - i) / (before.TimeIndex - after.TimeIndex) * (before.Y - after.Y));
+                    between.Width = (int)(before.Width - (float)(before.TimeIndex - i) / (before.TimeIndex - after.TimeIndex) * (before.Width - after.Width));
+                    between.Height = (int)(before.Height - (float)(before.TimeIndex - i) / (before.TimeIndex - after.TimeIndex) * (before.Height - after.Height));
+                    between.Opacity = (int)(before.Opacity - (float)(before.TimeIndex - i) / (before.TimeIndex - after.TimeIndex) * (before.Opacity - after.Opacity));
+                    between.TimePoint = (int)(before.TimePoint - (float)(before.TimeIndex - i) / (before.TimeIndex - after.TimeIndex) * (before.TimePoint - after.TimePoint));
                 }
-                CTweenFrames.Add(fnf);
+                CTweenFrames.Add(between);
             }
         }
     }

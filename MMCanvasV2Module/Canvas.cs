@@ -109,92 +109,92 @@ namespace MMCanvasV2Module
                 // Each query takes the first visible picture, other than the one being moved,
                 // whose edge is near the matching edge of the moved picture; all eight are found
                 // before any snap is applied.
-                var near = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.X - dUIControl.X) < nearValue);
-                var near2 = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Right - dUIControl.X) < nearValue);
-                var near3 = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.X - dUIControl.Right) < nearValue);
-                var near4 = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Right - dUIControl.Right) < nearValue);
-                var near5 = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Y - dUIControl.Y) < nearValue);
-                var near6 = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Bottom - dUIControl.Y) < nearValue);
-                var near7 = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Y - dUIControl.Bottom) < nearValue);
-                var near8 = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Bottom - dUIControl.Bottom) < nearValue);
+                var leftToLeft = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.X - dUIControl.X) < nearValue);
+                var leftToRight = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Right - dUIControl.X) < nearValue);
+                var rightToLeft = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.X - dUIControl.Right) < nearValue);
+                var rightToRight = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Right - dUIControl.Right) < nearValue);
+                var topToTop = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Y - dUIControl.Y) < nearValue);
+                var topToBottom = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Bottom - dUIControl.Y) < nearValue);
+                var bottomToTop = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Y - dUIControl.Bottom) < nearValue);
+                var bottomToBottom = EditablePictures.OfType<EditablePicture>().Where(m => m.Visible && m != dUIControl).FirstOrDefault(m => Math.Abs(m.Bottom - dUIControl.Bottom) < nearValue);
 
                 // The horizontal checks run in order and each overwrites X and the guide, so the
                 // last match wins; for example a left edge near another left edge and a right edge
                 // near another right edge ends up right-aligned.
-                if (near != null)
+                if (leftToLeft != null)
                 {
-                    dUIControl.X = near.X;
+                    dUIControl.X = leftToLeft.X;
                     // The guide spans only the vertical overlap of the two pictures; with no
                     // overlap, start lies below end.
-                    lineStart = new Point(dUIControl.X, Math.Max(dUIControl.Top, near.Top));
-                    lineEnd = new Point(dUIControl.X, Math.Min(dUIControl.Bottom, near.Bottom));
+                    lineStart = new Point(dUIControl.X, Math.Max(dUIControl.Top, leftToLeft.Top));
+                    lineEnd = new Point(dUIControl.X, Math.Min(dUIControl.Bottom, leftToLeft.Bottom));
                     isNear = true;
                     Invalidate();
                 }
 
-                if (near2 != null)
+                if (leftToRight != null)
                 {
-                    dUIControl.X = near2.Right;
-                    lineStart = new Point(dUIControl.X, Math.Max(dUIControl.Top, near2.Top));
-                    lineEnd = new Point(dUIControl.X, Math.Min(dUIControl.Bottom, near2.Bottom));
+                    dUIControl.X = leftToRight.Right;
+                    lineStart = new Point(dUIControl.X, Math.Max(dUIControl.Top, leftToRight.Top));
+                    lineEnd = new Point(dUIControl.X, Math.Min(dUIControl.Bottom, leftToRight.Bottom));
                     isNear = true;
                     Invalidate();
                 }
 
-                if (near3 != null)
+                if (rightToLeft != null)
                 {
                     // Moves the picture so its right edge meets the other picture's left edge:
                     // with X at 200 and width 50 it lands at 150.
-                    dUIControl.X = near3.X - dUIControl.Width;
-                    lineStart = new Point(dUIControl.Right, Math.Max(dUIControl.Top, near3.Top));
-                    lineEnd = new Point(dUIControl.Right, Math.Min(dUIControl.Bottom, near3.Bottom));
+                    dUIControl.X = rightToLeft.X - dUIControl.Width;
+                    lineStart = new Point(dUIControl.Right, Math.Max(dUIControl.Top, rightToLeft.Top));
+                    lineEnd = new Point(dUIControl.Right, Math.Min(dUIControl.Bottom, rightToLeft.Bottom));
                     isNear = true;
                     Invalidate();
                 }
 
-                if (near4 != null)
+                if (rightToRight != null)
                 {
-                    dUIControl.X = near4.Right - dUIControl.Width;
-                    lineStart = new Point(dUIControl.Right, Math.Max(dUIControl.Top, near4.Top));
-                    lineEnd = new Point(dUIControl.Right, Math.Min(dUIControl.Bottom, near4.Bottom));
+                    dUIControl.X = rightToRight.Right - dUIControl.Width;
+                    lineStart = new Point(dUIControl.Right, Math.Max(dUIControl.Top, rightToRight.Top));
+                    lineEnd = new Point(dUIControl.Right, Math.Min(dUIControl.Bottom, rightToRight.Bottom));
                     isNear = true;
                     Invalidate();
                 }
 
                 // Vertical snaps are separate from horizontal ones, so a picture can snap on both
                 // axes, but only the last snap that ran sets the guide line.
-                if (near5 != null)
+                if (topToTop != null)
                 {
-                    dUIControl.Y = near5.Y;
-                    lineStart = new Point(Math.Max(dUIControl.Left, near5.Left), dUIControl.Y);
-                    lineEnd = new Point(Math.Min(dUIControl.Right, near5.Right), dUIControl.Y);
+                    dUIControl.Y = topToTop.Y;
+                    lineStart = new Point(Math.Max(dUIControl.Left, topToTop.Left), dUIControl.Y);
+                    lineEnd = new Point(Math.Min(dUIControl.Right, topToTop.Right), dUIControl.Y);
                     isNear = true;
                     Invalidate();
                 }
 
-                if (near6 != null)
+                if (topToBottom != null)
                 {
-                    dUIControl.Y = near6.Bottom;
-                    lineStart = new Point(Math.Max(dUIControl.Left, near6.Left), dUIControl.Y);
-                    lineEnd = new Point(Math.Min(dUIControl.Right, near6.Right), dUIControl.Y);
+                    dUIControl.Y = topToBottom.Bottom;
+                    lineStart = new Point(Math.Max(dUIControl.Left, topToBottom.Left), dUIControl.Y);
+                    lineEnd = new Point(Math.Min(dUIControl.Right, topToBottom.Right), dUIControl.Y);
                     isNear = true;
                     Invalidate();
                 }
 
-                if (near7 != null)
+                if (bottomToTop != null)
                 {
-                    dUIControl.Y = near7.Y - dUIControl.Height;
-                    lineStart = new Point(Math.Max(dUIControl.Left, near7.Left), dUIControl.Bottom);
-                    lineEnd = new Point(Math.Min(dUIControl.Right, near7.Right), dUIControl.Bottom);
+                    dUIControl.Y = bottomToTop.Y - dUIControl.Height;
+                    lineStart = new Point(Math.Max(dUIControl.Left, bottomToTop.Left), dUIControl.Bottom);
+                    lineEnd = new Point(Math.Min(dUIControl.Right, bottomToTop.Right), dUIControl.Bottom);
                     isNear = true;
                     Invalidate();
                 }
 
-                if (near8 != null)
+                if (bottomToBottom != null)
                 {
-                    dUIControl.Y = near8.Bottom - dUIControl.Height;
-                    lineStart = new Point(Math.Max(dUIControl.Left, near8.Left), dUIControl.Bottom);
-                    lineEnd = new Point(Math.Min(dUIControl.Right, near8.Right), dUIControl.Bottom);
+                    dUIControl.Y = bottomToBottom.Bottom - dUIControl.Height;
+                    lineStart = new Point(Math.Max(dUIControl.Left, bottomToBottom.Left), dUIControl.Bottom);
+                    lineEnd = new Point(Math.Min(dUIControl.Right, bottomToBottom.Right), dUIControl.Bottom);
                     isNear = true;
                     Invalidate();
                 }
@@ -203,7 +203,7 @@ namespace MMCanvasV2Module
                 isChanging = false;
 
                 // Any of the eight matches keeps the guide visible until mouse up.
-                if (near != null || near2 != null || near3 != null || near4 != null || near5 != null || near6 != null || near7 != null || near8 != null)
+                if (leftToLeft != null || leftToRight != null || rightToLeft != null || rightToRight != null || topToTop != null || topToBottom != null || bottomToTop != null || bottomToBottom != null)
                 {
                     isNear = true;
                 }
