@@ -84,13 +84,13 @@ namespace MMMaterialV2Module
 
             // Deleting removes the stored copy from disk and then drops its record; a picture
             // without a MaterialTag makes materialTag null here.
-            this.materialsDisplay1.PictureDelected += (picture) =>
+            this.materialsDisplay1.PictureDeleted += (picture) =>
             {
                 MaterialTag materialTag = picture.Tag as MaterialTag;
 
                 File.Delete(materialTag.MaterialSave.ImagePath);
 
-                materialLoader.Materials.Remove((picture.Tag as MaterialTag).MaterialSave);
+                materialLoader.Materials.Remove(materialTag.MaterialSave);
 
                 materialLoader.SaveAsXML();
             };

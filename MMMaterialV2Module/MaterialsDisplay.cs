@@ -19,7 +19,7 @@ namespace MMMaterialV2Module
 
         public event Action<PictureDisplay> PictureCreated;
 
-        public event Action<PictureDisplay> PictureDelected;
+        public event Action<PictureDisplay> PictureDeleted;
 
         public event Action<PictureDisplay> PictureDoubleClick;
 
@@ -31,11 +31,11 @@ namespace MMMaterialV2Module
             }
         }
 
-        protected virtual void OnPictureDelected(PictureDisplay picture)
+        protected virtual void OnPictureDeleted(PictureDisplay picture)
         {
-            if (PictureDelected != null)
+            if (PictureDeleted != null)
             {
-                PictureDelected(picture);
+                PictureDeleted(picture);
             }
         }
 
@@ -110,7 +110,7 @@ namespace MMMaterialV2Module
         {
             // Records are loaded in saved ZIndex order, and records whose file has gone are
             // skipped, but they stay in the list.
-            loader.Materials.OrderBy(m => m.ZIndex).ToList().Where(m => File.Exists(m.ImagePath)).ToList().ForEach(m =>
+            loader.Materials.OrderBy(m => m.ZIndex).Where(m => File.Exists(m.ImagePath)).ToList().ForEach(m =>
             {
                 PictureDisplay picture = new PictureDisplay();
                 picture.ImagePath = m.ImagePath;
@@ -146,7 +146,7 @@ namespace MMMaterialV2Module
             {
                 this.pictureContainer.Pictures.Remove(picture);
 
-                this.OnPictureDelected(picture);
+                this.OnPictureDeleted(picture);
             }
         }
 
@@ -156,7 +156,7 @@ namespace MMMaterialV2Module
             // file and record goes too.
             foreach (PictureDisplay picture in this.pictureContainer.Pictures)
             {
-                OnPictureDelected(picture);
+                OnPictureDeleted(picture);
             }
 
             this.pictureContainer.Pictures.Clear();

@@ -91,22 +91,22 @@ namespace MMMaterialV2Module
 
                 // Row count rounds up: 7 pictures in 3 columns gives 3 rows; below one column's
                 // width every picture gets its own row.
-                int verialCount = this.owner.Width - space >= pictureSize.Width + space ? (this.Count % lineCount == 0 ? this.Count / lineCount : this.Count / lineCount + 1) : this.Count;
+                int rowCount = this.owner.Width - space >= pictureSize.Width + space ? (this.Count % lineCount == 0 ? this.Count / lineCount : this.Count / lineCount + 1) : this.Count;
 
                 int width = lineCount * pictureSize.Width + (lineCount + 1) * space;
 
-                int height = verialCount * pictureSize.Height + (verialCount + 1) * space;
+                int height = rowCount * pictureSize.Height + (rowCount + 1) * space;
 
                 for (int i = 0; i < this.Count; i++)
                 {
                     // lineCount columns a row, as the width above is laid out for.
-                    int width_w = i % lineCount;
+                    int column = i % lineCount;
 
-                    int height_h = i / lineCount;
+                    int row = i / lineCount;
 
                     // Each cell sits after a 5-pixel gap: column 2 starts at x = 2×80 + 3×5 = 175.
-                    this[i].X = width_w * pictureSize.Width + space * (width_w + 1);
-                    this[i].Y = height_h * pictureSize.Height + space * (height_h + 1);
+                    this[i].X = column * pictureSize.Width + space * (column + 1);
+                    this[i].Y = row * pictureSize.Height + space * (row + 1);
 
                     this[i].ZIndex = i;
                 }
