@@ -56,11 +56,11 @@ namespace TalviZo
         public event Action<EKeyFrame> KeyFrameDeleted;
         public event Action<EKeyFrame> KeyFrameSelected;
         public event Action<ETweenFrame> TweenFrameDeleted;
-        protected internal virtual void OnFrameSelectedIndexChanged(int frameCount)
+        protected internal virtual void OnFrameSelectedIndexChanged(int frameIndex)
         {
             if (FrameSelectedIndexChanged != null)
             {
-                FrameSelectedIndexChanged(frameCount);
+                FrameSelectedIndexChanged(frameIndex);
             }
         }
         protected internal virtual void OnMaterialIndexChanged(EMaterial eMaterial)

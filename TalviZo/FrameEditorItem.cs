@@ -39,9 +39,9 @@ namespace TalviZo
         }
 
         /// <summary>
-        /// Height is always reported as 19; the setter still passes values to the base.
+        /// Height is always reported as FrameHeight; the setter still passes values to the base.
         /// </summary>
-        public override int Height { get { return 19; } set { base.Height = value; } }
+        public override int Height { get { return TimeLineInfo.FrameHeight; } set { base.Height = value; } }
         public TLMaterial TLMaterial { get { return EditorItem.Material; } }
 
         /// <summary>
@@ -81,11 +81,11 @@ namespace TalviZo
                     }
                     else
                     {
-                        int X = lastKeyFrame.X;
-                        int Y = lastKeyFrame.Y;
-                        int Width = lastKeyFrame.Width;
-                        int Height = lastKeyFrame.Height;
-                        int Opacity = lastKeyFrame.Opacity;
+                        int x = lastKeyFrame.X;
+                        int y = lastKeyFrame.Y;
+                        int width = lastKeyFrame.Width;
+                        int height = lastKeyFrame.Height;
+                        int opacity = lastKeyFrame.Opacity;
                         // If the earlier key frame tweens, its final state wins: the latest tween
                         // frame by TimePoint, otherwise the tween's start frame.
                         if (lastKeyFrame.TweenAnimation != null)
@@ -93,27 +93,27 @@ namespace TalviZo
                             if (lastKeyFrame.TweenAnimation.TweenFrames.Count > 0)
                             {
                                 var frame = lastKeyFrame.TweenAnimation.TweenFrames.OfType<ETweenFrame>().OrderBy(t => t.TimePoint).Last();
-                                X = frame.X;
-                                Y = frame.Y;
-                                Width = frame.Width;
-                                Height = frame.Height;
-                                Opacity = frame.Opacity;
+                                x = frame.X;
+                                y = frame.Y;
+                                width = frame.Width;
+                                height = frame.Height;
+                                opacity = frame.Opacity;
                             }
                             else
                             {
-                                X = lastKeyFrame.TweenAnimation.StartTweenFrame.X;
-                                Y = lastKeyFrame.TweenAnimation.StartTweenFrame.Y;
-                                Width = lastKeyFrame.TweenAnimation.StartTweenFrame.Width;
-                                Height = lastKeyFrame.TweenAnimation.StartTweenFrame.Height;
-                                Opacity = lastKeyFrame.TweenAnimation.StartTweenFrame.Opacity;
+                                x = lastKeyFrame.TweenAnimation.StartTweenFrame.X;
+                                y = lastKeyFrame.TweenAnimation.StartTweenFrame.Y;
+                                width = lastKeyFrame.TweenAnimation.StartTweenFrame.Width;
+                                height = lastKeyFrame.TweenAnimation.StartTweenFrame.Height;
+                                opacity = lastKeyFrame.TweenAnimation.StartTweenFrame.Opacity;
                             }
                         }
 
-                        eKeyFrame.X = X;
-                        eKeyFrame.Y = Y;
-                        eKeyFrame.Width = Width;
-                        eKeyFrame.Height = Height;
-                        eKeyFrame.Opacity = Opacity;
+                        eKeyFrame.X = x;
+                        eKeyFrame.Y = y;
+                        eKeyFrame.Width = width;
+                        eKeyFrame.Height = height;
+                        eKeyFrame.Opacity = opacity;
 
                         // Inserts right after the earlier key frame. Its ZIndex equals its list
                         // position because Refresh reassigns it on every Add.

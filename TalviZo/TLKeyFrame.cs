@@ -392,10 +392,10 @@ namespace TalviZo
                             ContextMenuStrip cms = Owner as ContextMenuStrip;
                             if (cms != null)
                             {
-                                TLKeyFrame sltk = cms.Tag as TLKeyFrame;
-                                if (sltk != null)
+                                TLKeyFrame selectTLKeyFrame = cms.Tag as TLKeyFrame;
+                                if (selectTLKeyFrame != null)
                                 {
-                                    sltk.Invalidate();
+                                    selectTLKeyFrame.Invalidate();
                                 }
                             }
                         };
@@ -506,11 +506,11 @@ namespace TalviZo
             {
                 // Fixed row height. LeftBounds, RightBounds and the markers drawn in OnPaint all
                 // use this value.
-                return 19;
+                return TimeLineInfo.FrameHeight;
             }
         }
 
-        Font font = new System.Drawing.Font("宋体", 7.0F, ((System.Drawing.FontStyle)(FontStyle.Regular)), System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+        Font font = new System.Drawing.Font("宋体", 7.0F, FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
         public override Font Font
         {
             get

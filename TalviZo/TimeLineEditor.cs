@@ -45,7 +45,7 @@ namespace TalviZo
 
         private DUICursor cursor = new DUICursor();
         private DUIControl topToolBar = new DUIControl();
-        private DUIControl topToolBarOpearArea = new DUIControl();
+        private DUIControl topToolBarOperaArea = new DUIControl();
         private DUIRuler topToolBarRuler = new DUIRuler();
         private DUIControl bottomToolBar = new DUIControl();
         private MainContainer mainContainer = new MainContainer();
@@ -81,14 +81,14 @@ namespace TalviZo
             topToolBar.Dock = DockStyle.Top;
             this.DUIControls.Add(topToolBar);
 
-            topToolBarOpearArea.Name = "topToolBarOpearArea";
-            topToolBarOpearArea.Width = 80;
-            topToolBarOpearArea.Dock = DockStyle.Left;
+            topToolBarOperaArea.Name = "topToolBarOperaArea";
+            topToolBarOperaArea.Width = 80;
+            topToolBarOperaArea.Dock = DockStyle.Left;
 
-            topToolBar.DUIControls.Add(topToolBarOpearArea);
+            topToolBar.DUIControls.Add(topToolBarOperaArea);
 
-            var DUIControl_topToolBarOpearArea_Eyes = new DUIControl { X = 30, Y = 5, Width = 14, Height = 10, BackgroundImage = eyesImage };
-            var DUIControl_topToolBarOpearArea_bLock = new DUIControl
+            var DUIControl_topToolBarOperaArea_Eyes = new DUIControl { X = 30, Y = 5, Width = 14, Height = 10, BackgroundImage = eyesImage };
+            var DUIControl_topToolBarOperaArea_bLock = new DUIControl
             {
                 X = 50,
                 Y = 4,
@@ -97,7 +97,7 @@ namespace TalviZo
                 BackgroundImage = lockImage
             };
 
-            var DUIControl_topToolBarOpearArea_DisplayBoundsOnly = new DUIControl
+            var DUIControl_topToolBarOperaArea_DisplayBoundsOnly = new DUIControl
             {
                 X = 66,
                 Y = 4,
@@ -108,7 +108,7 @@ namespace TalviZo
 
             // Only the eye icon is added; the lock and bounds-only icons are built but never
             // attached.
-            topToolBarOpearArea.DUIControls.Add(DUIControl_topToolBarOpearArea_Eyes);
+            topToolBarOperaArea.DUIControls.Add(DUIControl_topToolBarOperaArea_Eyes);
 
             topToolBarRuler.Name = "topToolBarRuler";
             // One ruler division per frame, so ruler ticks line up with the frame cells drawn by
@@ -260,7 +260,7 @@ namespace TalviZo
             // Initial left limit for the playhead, before any scrolling.
             cursor.MinX = mainContainer.EditorArea.DisplayRectangle.X + mainContainer.EditorArea.X;
             cursor.Y = 0;
-            cursor.Width = 9;
+            cursor.Width = TimeLineInfo.FrameWidth;
             // The height is read from ClientRectangle at load time; after that, the Top|Bottom
             // anchor keeps it in step with resizes.
             cursor.Height = this.ClientRectangle.Height - bottomToolBar.Height;
@@ -276,16 +276,16 @@ namespace TalviZo
             {
                 // Defaults to 1 so that, with no items, the check below keeps the playhead on
                 // frame 0.
-                int MaxFrameIndex = 1;
+                int maxFrameIndex = 1;
                 if(TLSence.TLMaterials.Count > 0)
                 {
                     // The last key frame end time is in milliseconds, converted to a frame count.
                     // Example: an end of 2000 ms at 25 FPS gives 50 frames. Items without key
                     // frames count as 0.
-                    MaxFrameIndex = TLSence.TLMaterials.OfType<TLMaterial>().Max(m => m.TLKeyFrames.Count == 0 ? 0 : m.TLKeyFrames.OfType<TLKeyFrame>().Max(k => k.EndTime)) * TLSence.FPS / 1000;
+                    maxFrameIndex = TLSence.TLMaterials.OfType<TLMaterial>().Max(m => m.TLKeyFrames.Count == 0 ? 0 : m.TLKeyFrames.OfType<TLKeyFrame>().Max(k => k.EndTime)) * TLSence.FPS / 1000;
                 }
                 // Wraps to frame 0 once the last frame is reached, so playback loops.
-                if (cursor.Index >= MaxFrameIndex - 1)
+                if (cursor.Index >= maxFrameIndex - 1)
                     cursor.Index = 0;
                 else
                     cursor.Index = cursor.Index + 1;
