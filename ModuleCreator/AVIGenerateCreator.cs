@@ -36,8 +36,8 @@ namespace ModuleCreator
 						    	// scan goes on with the next file.
 						    	try
 						    	{
-							        System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(file);
-							        System.Type[] types = ass.GetTypes();
+							        System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFile(file);
+							        System.Type[] types = assembly.GetTypes();
 							        foreach (System.Type plugInClassType in types)
 							        {
 							            if(IsAvailableAVIGenerate(plugInClassType))
@@ -92,8 +92,8 @@ namespace ModuleCreator
                             {
                                 try
                                 {
-                                	System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(file);
-                                	System.Type[] types = ass.GetTypes();
+                                	System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFile(file);
+                                	System.Type[] types = assembly.GetTypes();
                                 	foreach (System.Type plugInClassType in types)
                                 	{
                                 	    if (IsAvailableAVIGenerate(plugInClassType))
@@ -137,10 +137,10 @@ namespace ModuleCreator
         private static bool IsAvailableAVIGenerate(Type plugIn)
         {
             Type[] typeInterfaces = plugIn.GetInterfaces();
-            foreach (Type typePugIn in typeInterfaces)
+            foreach (Type typePlugIn in typeInterfaces)
             {
 
-                if (typePugIn.Name == "IAVIGeneratePlugin")
+                if (typePlugIn.Name == "IAVIGeneratePlugin")
                 {
                     return true;
                 }

@@ -41,16 +41,16 @@ namespace ModuleCreator
                             {
                                 try
                                 {
-                                    Assembly objDLL = Assembly.LoadFile(dll);
-                                    Type[] typeCI = objDLL.GetTypes();
-                                    foreach (Type t in typeCI)
+                                    Assembly assembly = Assembly.LoadFile(dll);
+                                    Type[] types = assembly.GetTypes();
+                                    foreach (Type t in types)
                                     {
                                         if (IsAvailableChangeSenceEffects(t))
                                         {
                                             // Effects are created through a public parameterless
                                             // constructor. A static Instance property is not used
                                             // here, and each scan makes new objects.
-                                            IChangeSenceEffectsPlugin c = objDLL.CreateInstance(t.FullName) as IChangeSenceEffectsPlugin;
+                                            IChangeSenceEffectsPlugin c = assembly.CreateInstance(t.FullName) as IChangeSenceEffectsPlugin;
                                             if (c != null)
                                                 instances.Add(c);
                                         }

@@ -28,9 +28,9 @@ namespace ModuleCreator
         private static bool IsAvailableMain(Type plugIn)
         {
             Type[] typeInterfaces = plugIn.GetInterfaces();
-            foreach (Type typePugIn in typeInterfaces)
+            foreach (Type typePlugIn in typeInterfaces)
             {
-                if (typePugIn.Name == "IMain")
+                if (typePlugIn.Name == "IMain")
                 {
                     return true;
                 }

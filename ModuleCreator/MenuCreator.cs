@@ -42,9 +42,9 @@ namespace ModuleCreator
                                 // scan then continues with the next file.
                                 try
                                 {
-                                    Assembly objDLL = Assembly.LoadFile(dll);
-                                    Type[] typeCI = objDLL.GetTypes();
-                                    foreach (Type t in typeCI)
+                                    Assembly assembly = Assembly.LoadFile(dll);
+                                    Type[] types = assembly.GetTypes();
+                                    foreach (Type t in types)
                                     {
                                         if (IsAvailableMenuPlugin(t))
                                         {
@@ -99,9 +99,9 @@ namespace ModuleCreator
                             {
                                 try
                                 {
-                                    Assembly objDLL = Assembly.LoadFile(dll);
-                                    Type[] typeCI = objDLL.GetTypes();
-                                    foreach (Type t in typeCI)
+                                    Assembly assembly = Assembly.LoadFile(dll);
+                                    Type[] types = assembly.GetTypes();
+                                    foreach (Type t in types)
                                     {
                                         if (IsAvailableMenuPlugin(t))
                                         {

@@ -35,9 +35,9 @@ namespace ModuleCreator
                                 {
                                     // Any failure to load a file or read its types skips the rest
                                     // of that file without reporting it.
-                                    Assembly objDLL = Assembly.LoadFile(dll);
-                                    Type[] typeCI = objDLL.GetTypes();
-                                    foreach (Type t in typeCI)
+                                    Assembly assembly = Assembly.LoadFile(dll);
+                                    Type[] types = assembly.GetTypes();
+                                    foreach (Type t in types)
                                     {
                                         if (IsAvailableModuleSaveLoad(t))
                                         {
@@ -86,9 +86,9 @@ namespace ModuleCreator
                             {
                                 try
                                 {
-                                    Assembly objDLL = Assembly.LoadFile(dll);
-                                    Type[] typeCI = objDLL.GetTypes();
-                                    foreach (Type t in typeCI)
+                                    Assembly assembly = Assembly.LoadFile(dll);
+                                    Type[] types = assembly.GetTypes();
+                                    foreach (Type t in types)
                                     {
                                         if (IsAvailableModuleSaveLoad(t))
                                         {

@@ -36,8 +36,8 @@ namespace ModuleCreator
 						    	// scan goes on with the next file.
 						    	try
 						    	{
-							        System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(file);
-							        System.Type[] types = ass.GetTypes();
+							        System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFile(file);
+							        System.Type[] types = assembly.GetTypes();
 							        foreach (System.Type plugInClassType in types)
 							        {
 							            if(IsAvailablePSDGenerate(plugInClassType))
@@ -92,8 +92,8 @@ namespace ModuleCreator
                             {
                                 try
                                 {
-                                	System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFile(file);
-                                	System.Type[] types = ass.GetTypes();
+                                	System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFile(file);
+                                	System.Type[] types = assembly.GetTypes();
                                 	foreach (System.Type plugInClassType in types)
                                 	{
                                 	    if (IsAvailablePSDGenerate(plugInClassType))
@@ -137,10 +137,10 @@ namespace ModuleCreator
         private static bool IsAvailablePSDGenerate(Type plugIn)
         {
             Type[] typeInterfaces = plugIn.GetInterfaces();
-            foreach (Type typePugIn in typeInterfaces)
+            foreach (Type typePlugIn in typeInterfaces)
             {
 
-                if (typePugIn.Name == "IPSDGeneratePlugin")
+                if (typePlugIn.Name == "IPSDGeneratePlugin")
                 {
                     return true;
                 }

@@ -36,9 +36,9 @@ namespace ModuleCreator
                                 {
                                     // Assemblies are loaded by file path. A file that cannot be
                                     // loaded or reflected is skipped silently.
-                                    Assembly objDLL = Assembly.LoadFile(dll);
-                                    Type[] typeCI = objDLL.GetTypes();
-                                    foreach (Type t in typeCI)
+                                    Assembly assembly = Assembly.LoadFile(dll);
+                                    Type[] types = assembly.GetTypes();
+                                    foreach (Type t in types)
                                     {
                                         if (IsAvailableProjectConvert(t))
                                         {
@@ -88,9 +88,9 @@ namespace ModuleCreator
                             {
                                 try
                                 {
-                                    Assembly objDLL = Assembly.LoadFile(dll);
-                                    Type[] typeCI = objDLL.GetTypes();
-                                    foreach (Type t in typeCI)
+                                    Assembly assembly = Assembly.LoadFile(dll);
+                                    Type[] types = assembly.GetTypes();
+                                    foreach (Type t in types)
                                     {
                                         if (IsAvailableProjectConvert(t))
                                         {

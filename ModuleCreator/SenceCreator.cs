@@ -148,8 +148,8 @@ namespace ModuleCreator
         /// </summary>
         private static bool IsAvailableSence(Type plugIn)
         {
-            Type[] Interfaces = plugIn.GetInterfaces();
-            foreach (Type i in Interfaces)
+            Type[] interfaces = plugIn.GetInterfaces();
+            foreach (Type i in interfaces)
             {
                 if (i.Name == "ISencePlugin")
                     return true;

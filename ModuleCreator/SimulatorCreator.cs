@@ -143,8 +143,8 @@ namespace ModuleCreator
         /// </summary>
         private static bool IsAvailableSimulator(Type plugIn)
         {
-            Type[] Interfaces = plugIn.GetInterfaces();
-            foreach (Type i in Interfaces)
+            Type[] interfaces = plugIn.GetInterfaces();
+            foreach (Type i in interfaces)
             {
                 if (i.Name == "ISimulatorPlugin")
                     return true;

@@ -36,14 +36,14 @@ namespace ModuleCreator
                         if (instances == null)
                         {
                             instances = new List<ISpecialEffectsPlugin>();
-                            List<string> AssemblyPath = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginSpecialEffectPath);
-                            foreach (string pPath in AssemblyPath)
+                            List<string> dllFilePaths = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginSpecialEffectPath);
+                            foreach (string dllPath in dllFilePaths)
                             {
                                 // A file that fails to load or list its types is skipped, so one
                                 // bad file does not stop the others from loading.
                                 try
                                 {
-                                    Assembly assembly = Assembly.LoadFile(pPath);
+                                    Assembly assembly = Assembly.LoadFile(dllPath);
                                     Type[] types = assembly.GetTypes();
                                     foreach (Type plugIn in types)
                                     {

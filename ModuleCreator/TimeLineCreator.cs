@@ -147,8 +147,8 @@ namespace ModuleCreator
         /// </summary>
         private static bool IsAvailableTimeLine(Type plugIn)
         {
-            Type[] Interfaces = plugIn.GetInterfaces();
-            foreach (Type i in Interfaces)
+            Type[] interfaces = plugIn.GetInterfaces();
+            foreach (Type i in interfaces)
             {
                 if (i.Name == "ITimeLinePlugin")
                     return true;

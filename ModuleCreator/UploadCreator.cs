@@ -37,12 +37,12 @@ namespace ModuleCreator
                         {
                             // Both getters read PluginPath from the settings file on their first
                             // use.
-                            List<string> AssemblyPath = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginPath);
-                            foreach (string pPath in AssemblyPath)
+                            List<string> dllFilePaths = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginPath);
+                            foreach (string dllPath in dllFilePaths)
                             {
                                 try
                                 {
-                                    Assembly assembly = Assembly.LoadFile(pPath);
+                                    Assembly assembly = Assembly.LoadFile(dllPath);
                                     Type[] types = assembly.GetTypes();
                                     foreach (Type plugIn in types)
                                     {
@@ -108,12 +108,12 @@ namespace ModuleCreator
                         if (instances == null)
                         {
                             instances = new List<IUploadPlugin>();
-                            List<string> AssemblyPath = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginPath);
-                            foreach (string pPath in AssemblyPath)
+                            List<string> dllFilePaths = Tools.GetFolderAllFiles(ObjectPersistence<MMtoolsConfig>.LoadFromXML().PluginPath);
+                            foreach (string dllPath in dllFilePaths)
                             {
                                 try
                                 {
-                                    Assembly assembly = Assembly.LoadFile(pPath);
+                                    Assembly assembly = Assembly.LoadFile(dllPath);
                                     Type[] types = assembly.GetTypes();
                                     foreach (Type plugIn in types)
                                     {
