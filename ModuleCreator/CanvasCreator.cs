@@ -64,11 +64,11 @@ namespace ModuleCreator
                                             // Passing null as the target reads the static
                                             // property. The "as" cast turns a value of the wrong
                                             // type into null, so that type is passed over.
-                                            ICanvasPlugin ICanvasPlugin = pi.GetValue(null, null) as ICanvasPlugin;
+                                            ICanvasPlugin target = pi.GetValue(null, null) as ICanvasPlugin;
 
-                                            if (ICanvasPlugin != null)
+                                            if (target != null)
                                             {
-                                                return ICanvasPlugin;
+                                                return target;
                                             }
                                             #endregion
                                         }
@@ -124,11 +124,11 @@ namespace ModuleCreator
                                             PropertyInfo pi = type.GetProperty("Instance");
 
                                             #region 获取首次加载的插件实例
-                                            ICanvasPlugin ICanvasPlugin = pi.GetValue(null, null) as ICanvasPlugin;
+                                            ICanvasPlugin target = pi.GetValue(null, null) as ICanvasPlugin;
 
-                                            if (ICanvasPlugin != null)
+                                            if (target != null)
                                             {
-                                                instances.Add(ICanvasPlugin);
+                                                instances.Add(target);
 
                                             }
                                             #endregion

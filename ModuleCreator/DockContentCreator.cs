@@ -56,11 +56,11 @@ namespace ModuleCreator
                                             #region 获取首次加载的插件实例
                                             // Reads the static Instance property; a type without
                                             // it, such as an abstract base, gives none.
-                                            IDockContentPlugin ICanvasPlugin = pi == null ? null : pi.GetValue(null, null) as IDockContentPlugin;
+                                            IDockContentPlugin target = pi == null ? null : pi.GetValue(null, null) as IDockContentPlugin;
 
-                                            if (ICanvasPlugin != null)
+                                            if (target != null)
                                             {
-                                                instances.Add(ICanvasPlugin);
+                                                instances.Add(target);
 
                                             }
                                             #endregion

@@ -60,11 +60,11 @@ namespace ModuleCreator
                                             #region 获取插件实例
                                             // A null or wrong-typed value is skipped, and the
                                             // search goes on to the next type.
-                                            IHistoryRecordsPlugin IHistoryRecordsPlugin = pi.GetValue(null, null) as IHistoryRecordsPlugin;
+                                            IHistoryRecordsPlugin target = pi.GetValue(null, null) as IHistoryRecordsPlugin;
 
-                                            if (IHistoryRecordsPlugin != null)
+                                            if (target != null)
                                             {
-                                                return IHistoryRecordsPlugin;
+                                                return target;
                                             }
                                             #endregion
                                         }
@@ -116,11 +116,11 @@ namespace ModuleCreator
                                             PropertyInfo pi = type.GetProperty("Instance");
 
                                             #region 获取首次加载的插件实例
-                                            IHistoryRecordsPlugin IHistoryRecordsPlugin = pi.GetValue(null, null) as IHistoryRecordsPlugin;
+                                            IHistoryRecordsPlugin target = pi.GetValue(null, null) as IHistoryRecordsPlugin;
 
-                                            if (IHistoryRecordsPlugin != null)
+                                            if (target != null)
                                             {
-                                                instances.Add(IHistoryRecordsPlugin);
+                                                instances.Add(target);
                                             }
                                             #endregion
                                         }

@@ -40,11 +40,11 @@ namespace ModuleCreator
                                 // type's public parameterless constructor, found by full name. A
                                 // type without such a constructor throws, and the rest of that
                                 // file is skipped.
-                                IInfoDisplayPlugin InfoDisplayPlugin = plugin.CreateInstance(type.FullName) as IInfoDisplayPlugin;
+                                IInfoDisplayPlugin target = plugin.CreateInstance(type.FullName) as IInfoDisplayPlugin;
 
-                                if (InfoDisplayPlugin != null)
+                                if (target != null)
                                 {
-                                    return InfoDisplayPlugin;
+                                    return target;
                                 }
                                 #endregion
                             }
@@ -83,11 +83,11 @@ namespace ModuleCreator
                             if (IsAvailableInfoDisplay(type))
                             {
                                 #region 获取首次加载的插件实例
-                                IInfoDisplayPlugin InfoDisplayPlugin = plugin.CreateInstance(type.FullName) as IInfoDisplayPlugin;
+                                IInfoDisplayPlugin target = plugin.CreateInstance(type.FullName) as IInfoDisplayPlugin;
 
-                                if (InfoDisplayPlugin != null)
+                                if (target != null)
                                 {
-                                    instances.Add(InfoDisplayPlugin);
+                                    instances.Add(target);
 
                                 }
                                 #endregion

@@ -57,11 +57,11 @@ namespace ModuleCreator
                                             // A null target reads the static value. A value that
                                             // is not an IMaterialPlugin becomes null and is
                                             // skipped.
-                                            IMaterialPlugin IMaterialPlugin = pi.GetValue(null, null) as IMaterialPlugin;
+                                            IMaterialPlugin target = pi.GetValue(null, null) as IMaterialPlugin;
 
-                                            if (IMaterialPlugin != null)
+                                            if (target != null)
                                             {
-                                                return IMaterialPlugin;
+                                                return target;
                                             }
                                             #endregion
                                         }
@@ -112,11 +112,11 @@ namespace ModuleCreator
                                             PropertyInfo pi = type.GetProperty("Instance");
 
                                             #region 获取首次加载的插件实例
-                                            IMaterialPlugin IMaterialPlugin = pi.GetValue(null, null) as IMaterialPlugin;
+                                            IMaterialPlugin target = pi.GetValue(null, null) as IMaterialPlugin;
 
-                                            if (IMaterialPlugin != null)
+                                            if (target != null)
                                             {
-                                                instances.Add(IMaterialPlugin);
+                                                instances.Add(target);
 
                                             }
                                             #endregion

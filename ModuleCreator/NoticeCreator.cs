@@ -57,11 +57,11 @@ namespace ModuleCreator
                                             #region 获取插件实例
                                             // The "as" cast gives null for a value of the wrong
                                             // type, and the search then moves on.
-                                            INoticePlugin INoticePlugin = pi.GetValue(null, null) as INoticePlugin;
+                                            INoticePlugin target = pi.GetValue(null, null) as INoticePlugin;
 
-                                            if (INoticePlugin != null)
+                                            if (target != null)
                                             {
-                                                return INoticePlugin;
+                                                return target;
                                             }
                                             #endregion
                                         }
@@ -115,11 +115,11 @@ namespace ModuleCreator
                                             PropertyInfo pi = type.GetProperty("Instance");
 
                                             #region 获取首次加载的插件实例
-                                            INoticePlugin INoticePlugin = pi.GetValue(null, null) as INoticePlugin;
+                                            INoticePlugin target = pi.GetValue(null, null) as INoticePlugin;
 
-                                            if (INoticePlugin != null)
+                                            if (target != null)
                                             {
-                                                instances.Add(INoticePlugin);
+                                                instances.Add(target);
 
                                             }
                                             #endregion
